@@ -1,0 +1,11 @@
+#region Using Directives
+
+
+using UnityEngine;
+
+#endregion
+
+/// <summary>
+/// Collectible scene config.
+/// </summary>
+public class CollectibleSceneConfig : ElementViewConfig<Collectible, CollectibleSceneComponent> {}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Reports View as None through the base class.
+/// </summary>
+public class LoadingUIRoot : MenuViewRoot
+{
+}
