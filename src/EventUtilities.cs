@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class EventUtilities
 {
-    public static void Notify(Action action)
+    public static void Notify(this Action action)
     {
         if (action != null)
         {
@@ -18,7 +18,7 @@ public static class EventUtilities
         }
     }
 
-    public static void Notify<ActionArgType>(Action<ActionArgType> action, ActionArgType arg)
+    public static void Notify<ActionArgType>(this Action<ActionArgType> action, ActionArgType arg)
     {
         if (action != null)
         {
@@ -26,7 +26,7 @@ public static class EventUtilities
         }
     }
 
-    public static void Notify<ActionArgType1, ActionArgType2>(Action<ActionArgType1, ActionArgType2> action, ActionArgType1 arg1, ActionArgType2 arg2)
+    public static void Notify<ActionArgType1, ActionArgType2>(this Action<ActionArgType1, ActionArgType2> action, ActionArgType1 arg1, ActionArgType2 arg2)
     {
         if (action != null)
         {
@@ -34,7 +34,7 @@ public static class EventUtilities
         }
     }
 
-    public static void Notify<ActionArgType1, ActionArgType2, ActionArgType3>(Action<ActionArgType1, ActionArgType2, ActionArgType3> action, ActionArgType1 arg1, ActionArgType2 arg2, ActionArgType3 arg3)
+    public static void Notify<ActionArgType1, ActionArgType2, ActionArgType3>(this Action<ActionArgType1, ActionArgType2, ActionArgType3> action, ActionArgType1 arg1, ActionArgType2 arg2, ActionArgType3 arg3)
     {
         if (action != null)
         {
@@ -42,12 +42,27 @@ public static class EventUtilities
         }
     }
 
-    public static void Notify<ActionArgType1, ActionArgType2, ActionArgType3, ActionArgType4>(Action<ActionArgType1, ActionArgType2, ActionArgType3, ActionArgType4> action, ActionArgType1 arg1, ActionArgType2 arg2, ActionArgType3 arg3, ActionArgType4 arg4)
+    public static void Notify<ActionArgType1, ActionArgType2, ActionArgType3, ActionArgType4>(this Action<ActionArgType1, ActionArgType2, ActionArgType3, ActionArgType4> action, ActionArgType1 arg1, ActionArgType2 arg2, ActionArgType3 arg3, ActionArgType4 arg4)
     {
         if (action != null)
         {
             action(arg1, arg2, arg3, arg4);
         }
+    }
+
+    /// <summary>
+    /// Sender-first form, for events whose first argument is the sender: this.Notify(Pressed) and
+    /// this.Notify(StepStarted, step). Limited to components so it never competes with the
+    /// action-first overloads above.
+    /// </summary>
+    public static void Notify<SenderType>(this SenderType sender, Action<SenderType> action) where SenderType : Component
+    {
+        Notify(action, sender);
+    }
+
+    public static void Notify<SenderType, ActionArgType>(this SenderType sender, Action<SenderType, ActionArgType> action, ActionArgType arg) where SenderType : Component
+    {
+        Notify(action, sender, arg);
     }
 
     /// <summary>

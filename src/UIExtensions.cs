@@ -17,7 +17,7 @@ public static class UIExtensions
         }
     }
     
-    public static void PlayTweeners(List<UITweener> tweeners, bool forward)
+    public static void PlayTweeners(this List<UITweener> tweeners, bool forward)
     {
         if(tweeners == null)
             return;
