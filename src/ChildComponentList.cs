@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The components of type T found under a root object, in hierarchy order, read on first use and
+/// The components of type T on the root object's children, in child order, read on first use and
 /// kept until SetNeedsRefresh is called. The root's own components are left out, so a container
-/// listing its cells never lists itself (UIReusableCellContainer reads [0] as its first child).
+/// listing its cells never lists itself (UIReusableCellContainer reads [0] as its first child), and
+/// so are the children's own children (a grid lays out its cells, not their widgets).
 /// </summary>
 public class ChildComponentList<T> : IEnumerable<T> where T : Component
 {
@@ -81,10 +82,10 @@ public class ChildComponentList<T> : IEnumerable<T> where T : Component
 		if(root == null)
 			return loaded;
 
-		foreach(T component in root.GetComponentsInChildren<T>(includeInactive))
+		foreach(Transform child in root.transform)
 		{
-			if(component.gameObject != root)
-				loaded.Add(component);
+			if(includeInactive || child.gameObject.activeInHierarchy)
+				loaded.AddRange(child.GetComponents<T>());
 		}
 		return loaded;
 	}

@@ -69,8 +69,6 @@ public class TournamentModeRoomTableUIController : UITableController<TournamentM
 
     private void BeginListeningToCellsEvents()
     {
-        // The true argument differs from the false used when unsubscribing, so the two calls may
-        // not see the same set of child cells.
         var cells = new ChildComponentList<TournamentModeRoomCellUIController>(gameObject, true);
 
         foreach(var cell in cells)
@@ -81,7 +79,7 @@ public class TournamentModeRoomTableUIController : UITableController<TournamentM
 
     private void EndListeningToCellsEvents()
     {
-        var cells = new ChildComponentList<TournamentModeRoomCellUIController>(gameObject, false);
+        var cells = new ChildComponentList<TournamentModeRoomCellUIController>(gameObject, true);
 
         foreach(var cell in cells)
         {
