@@ -135,7 +135,11 @@ public class Archive {
 
 	public SigilSession SigilSession {
 		get {
-			return sigilSession ?? (sigilSession = new SigilSession());
+			if (sigilSession == null) {
+				sigilSession = new SigilSession();
+				BeginListeningSigilSessionEvents();
+			}
+			return sigilSession;
 		}
 		set {
 			// Detach from the old session before replacing it, so the old one no longer raises
@@ -148,14 +152,14 @@ public class Archive {
 	}
 
 	private void BeginListeningSigilSessionEvents() {
-        if (SigilSession == null) {
+        if (sigilSession == null) {
             return;
         }
         sigilSession.Changed += SigilSessionModified;
     }
 
 	private void EndListeningSigilSessionEvents() {
-        if (SigilSession == null) {
+        if (sigilSession == null) {
             return;
         }
         sigilSession.Changed -= SigilSessionModified;

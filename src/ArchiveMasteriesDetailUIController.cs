@@ -251,9 +251,7 @@ public class ArchiveMasteriesDetailUIController : MonoBehaviour
 				UIJFGGrid treeGrid = MasteriesTreesContainer.transform.GetChild(treeIndex).GetComponentInChildren<UIJFGGrid>();
 				if (treeGrid == null)
 				{
-					// A tree without a grid ends the whole reload, so later trees are not
-					// refreshed either.
-					return;
+					continue;
 				}
 				
 				foreach (MasteryTier tier in tree.Tiers)
@@ -384,9 +382,7 @@ public class ArchiveMasteriesDetailUIController : MonoBehaviour
 	{
 		MusicController.SharedController.PlayMenuCancelSFX();
 
-		// Dismisses through the stored field, so the close only works while that popup is the
-		// current one.
-		DismissMasteryDetailRoot(masteryDetailUIController);
+		DismissMasteryDetailRoot(detailUIController);
 	}
 	
 	protected void DismissMasteryDetailRoot(ArchiveMasteryDetailUIController masteryDetailUIController)

@@ -55,6 +55,7 @@ public class NewsItemCellUIController : MonoBehaviour
 	private void SetupUI()
 	{
 		// A null Item throws here; the table always assigns entries from the container.
+		ImageSprite.spriteName = Item.SpriteName;
 		TitleLabel.text = Item.Title;
 		DescriptionLabel.text = Item.Description;
 	}

@@ -31,13 +31,14 @@ public class OptionsUIRoot : MenuViewRoot
 	}
 
 	/// <summary>
-	/// Subscribes on every call and never unsubscribes, so each enable adds one more handler per
-	/// option controller.
+	/// Runs on every enable; the handler is removed before it is added, so each option controller
+	/// keeps one.
 	/// </summary>
 	public void SetupOptions()
 	{
 		foreach (UIOptionsController uioController in OptionsMenuControllers)
 		{
+			uioController.OptionChanged -= OptionWasChanged;
 			uioController.OptionChanged += OptionWasChanged;
 			uioController.SetupUI();
 		}

@@ -114,8 +114,14 @@ public class PlayerAccount {
 	
 	public Archive Archive {
 		// Created empty on first read. Assigning through the setter moves the Changed subscription
-		// to the new archive, while the lazy default created here gets no subscription.
-		get { return this.archive ?? (this.archive = new Archive());}
+		// to the new archive; the lazy default created here is subscribed as well.
+		get {
+			if (this.archive == null) {
+				this.archive = new Archive();
+				BeginListeningToArchiveEvents();
+			}
+			return this.archive;
+		}
 		set {
 			EndListeningToArchiveEvents();
 			this.archive = value;
@@ -124,14 +130,14 @@ public class PlayerAccount {
 	}
 
 	private void EndListeningToArchiveEvents() {
-		if (this.Archive == null)
+		if (this.archive == null)
 			return;
 		
 		this.Archive.Changed -= this.ArchiveDidChange;
 	}
 	
 	private void BeginListeningToArchiveEvents() {
-		if (this.Archive == null)
+		if (this.archive == null)
 			return;
 		
 		this.Archive.Changed += this.ArchiveDidChange;

@@ -327,7 +327,7 @@ public class StoreController : MonoBehaviour {
 		StoreItemConfig product = CurrentRequest == null ? null : CurrentRequest.RequestedProduct;
 		if (product != null && product.Consumable) {
 			BeginListeningToGoogleIABConsumptionEvents();
-			GoogleIAB.consumeProduct(product.name);
+			GoogleIAB.consumeProduct(product.Identifier);
 		} else {
 			CompletePurchase();
 		}

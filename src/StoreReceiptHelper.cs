@@ -22,6 +22,11 @@ public class StoreReceiptHelper : MonoBehaviour
 
 	#region Private Members
 	/// <summary>
+	/// The PlayerPrefs key that keeps the delayed validation contexts between sessions.
+	/// </summary>
+	private const string DelayedValidationContextsKey = "StoreDelayedValidationContexts";
+
+	/// <summary>
 	/// Maps the validation error codes to controller validation results.
 	/// </summary>
 	private Dictionary<StoreReceiptValidator.ValidationErrorCode, StoreController.ValidationResult> validationResults;
@@ -137,7 +142,7 @@ public class StoreReceiptHelper : MonoBehaviour
 	{
 		Debug.Log(name + ".LoadDelayedValidationContexts");
 		
-		string delayedValidationContextsString = null;
+		string delayedValidationContextsString = PlayerPrefs.GetString(DelayedValidationContextsKey);
 		
 		// Return their equivalent as a list, if any.
 		return GetContextsFromString(delayedValidationContextsString);
@@ -221,6 +226,8 @@ public class StoreReceiptHelper : MonoBehaviour
 	public void HandleSaveDelayedValidationContexts()
 	{
 		Debug.Log(name + ".SaveDelayedValidationContexts");
+		PlayerPrefs.SetString(DelayedValidationContextsKey, GetDelayedValidationContextsString());
+		PlayerPrefs.Save();
 	}
 
 	/// <summary>
@@ -310,6 +317,7 @@ public class StoreReceiptHelper : MonoBehaviour
 		bool finished = !IsValidating || validationContextQueue == null || validationContextQueue.Count <= 0;
 		if (finished)
 		{
+			validator = null;
 			SaveDelayedValidationContexts();
 			EventUtilities.Notify(DelayedReceiptsValidationFinished, this);
 		}

@@ -92,7 +92,7 @@ public class UILabelLineCap : MonoBehaviour {
 	    int index = 0;
 	    // Leaves index just after the last removed newline; for example "a\nb\nc" clamped by 1
 	    // becomes "b\nc".
-	    while((index = source.IndexOf('\n', index)) != -1 && counter < numberOfLinesToClamp) {
+	    while(counter < numberOfLinesToClamp && (index = source.IndexOf('\n', index)) != -1) {
 	        counter++;
 	        index++;
 	    }

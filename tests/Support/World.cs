@@ -15,6 +15,20 @@ public static class World
 
 	public static void Reset ()
 	{
+		Launch (Path.Combine (Path.GetTempPath (), "game-tests", Guid.NewGuid ().ToString ("N")));
+	}
+
+	/// <summary>
+	/// A new launch of the app on the same saved files, as after a restart: fresh engine objects and
+	/// game statics, the player prefs and Play Games store kept.
+	/// </summary>
+	public static void Restart ()
+	{
+		Launch (PrefsFolder);
+	}
+
+	private static void Launch (string prefsFolder)
+	{
 		EngineHost.Reset ();
 		EngineHost.FrameTime = 0.1f;
 		Assembly game = typeof (AppController).Assembly;
@@ -39,7 +53,7 @@ public static class World
 				}
 			}
 		}
-		PrefsFolder = Path.Combine (Path.GetTempPath (), "game-tests", Guid.NewGuid ().ToString ("N"));
+		PrefsFolder = prefsFolder;
 		Environment.SetEnvironmentVariable ("UNITY_PLAYERPREFS_DIR", PrefsFolder);
 		Environment.SetEnvironmentVariable ("PLAYGAMES_STORE_DIR", Path.Combine (PrefsFolder, "playgames"));
 		PlayerPrefs.Reload ();
