@@ -64,8 +64,8 @@ public class AbilityActivationContext
     }
 
     /// <summary>
-    /// Legal means an ability and owner are set and every effect of the ability has a context.
-    /// After an effect completes and its context is removed, this turns false.
+    /// Legal means an ability and owner are set and every effect of the ability has a context or
+    /// has completed, so an ability with several effects stays legal until the last one completes.
     /// </summary>
     public bool IsLegal()
     {
@@ -75,7 +75,7 @@ public class AbilityActivationContext
     bool EffectsHaveContexts() 
     {
         foreach (AbilityEffect effect in Ability.Effects) {
-            if (!EffectContexts.ContainsKey(effect)) { return false; }
+            if (!EffectContexts.ContainsKey(effect) && !IsEffectCompleted(effect)) { return false; }
         }
 
         return true;

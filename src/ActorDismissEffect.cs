@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Dismisses every target on each Perform call.
+/// Dismisses every target, then completes like every other effect's Perform.
 /// </summary>
 public class ActorDismissEffect : AbilityEffect
 {
@@ -10,6 +10,7 @@ public class ActorDismissEffect : AbilityEffect
     {
         base.Perform(context, activationContext);
         HandlePerform(context, activationContext);
+        activationContext.SetEffectCompleted(this);
     }
 
     void HandlePerform(AbilityEffectContext context, AbilityActivationContext activationContext)

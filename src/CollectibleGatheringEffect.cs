@@ -61,14 +61,14 @@ public class CollectibleGatheringEffect : AbilityEffect
     {
         base.ContextStarted(context, activationContext);
 
-        // Base ContextStarted already set this; the line keeps the wait starting from 0.
-        context.Data[DelayElapsedContextDataKey] = 0.0f;
+        // The wait is counted under its own key, apart from the delay the base counts.
+        context.Data[WaitElapsedContextDataKey] = 0.0f;
     }
 
     public override void ContextUpdated(AbilityEffectContext context, AbilityActivationContext activationContext) 
     {
-        // The base runs first and advances the same counter that DidFinishWaiting also advances,
-        // so the wait counter grows by two frame steps per update.
+        // The base runs first and advances the delay counter; DidFinishWaiting advances the wait
+        // counter.
         base.ContextUpdated(context, activationContext);
 
         Collectible collectible;
@@ -111,10 +111,10 @@ public class CollectibleGatheringEffect : AbilityEffect
         // The wait never finishes while the context has targets. Targets added by GetContext are
         // always empty here.
         if (context == null || context.Targets.Count > 0 || 
-            !context.Data.TryGetValue(DelayElapsedContextDataKey, out totalWaitElaspedValue)) { return false; }
+            !context.Data.TryGetValue(WaitElapsedContextDataKey, out totalWaitElaspedValue)) { return false; }
 
         float waitElapsed = (float) totalWaitElaspedValue + Time.deltaTime;
-        context.Data[DelayElapsedContextDataKey] = waitElapsed;
+        context.Data[WaitElapsedContextDataKey] = waitElapsed;
 
         return waitElapsed >= WaitingTime;
     }

@@ -441,8 +441,8 @@ public class MultiplayerMatchUIController : MonoBehaviour
 	private void InstantiateAlertRoot(string title, string message, string buttonText, bool shouldShowCloseButton, Action<MultiplayerAlertUIRoot> buttonPressHandler = null)
 	{
 		alertRoot = Instantiate(AlertPrefab) as MultiplayerAlertUIRoot;
-		alertRoot.SetupUI(title, message, buttonText, shouldShowCloseButton, buttonPressHandler);
 		BeginListeningToAlertRootUIEvents(alertRoot);
+		alertRoot.SetupUI(title, message, buttonText, shouldShowCloseButton, buttonPressHandler);
 	}
 
 	private void BeginListeningToAlertRootUIEvents(MultiplayerAlertUIRoot root)

@@ -231,6 +231,11 @@ public class PlayGamesNetwork : GameNetwork
 		{
 			NotifyErrorRaised (error);
 		}
+
+		if (numberOfLoadedPlayers == numberOfPlayersToLoad)
+		{
+			NotifyPlayersInfoRefreshed ();
+		}
 	}
 
 	private void EndListeningToPlayerDataLoadEvents ()

@@ -8,6 +8,9 @@ public class TimedCombatStatsModifierContext : TimedModifierContext
     const string TotalAmountStatName = "Total Amount";
 
 	float statModifierMultiplicator;
+	// A stacking modifier's AttributeName is new on every read, so the name the offset was set
+	// under is kept for the reset.
+	string attributeName;
 
 	#region Constructor
 
@@ -48,7 +51,7 @@ public class TimedCombatStatsModifierContext : TimedModifierContext
 
         // Setup offset
         float amountForOffset = CombatStatsModifier.Amount * StatModifierMultiplicator;
-        fetchedStat.Amount.SetOffset( CombatStatsModifier.AttributeName, amountForOffset);
+        fetchedStat.Amount.SetOffset(attributeName = CombatStatsModifier.AttributeName, amountForOffset);
     }
 
     public override void EndModification (Actor runner)
@@ -82,7 +85,7 @@ public class TimedCombatStatsModifierContext : TimedModifierContext
             return;
         }
         // The offset is set to 0 rather than removed, so its key stays on the stat.
-        fetchedStat.Amount.SetOffset( CombatStatsModifier.AttributeName, 0.0f);
+        fetchedStat.Amount.SetOffset(attributeName, 0.0f);
     }
 
 	#endregion

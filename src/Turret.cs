@@ -318,11 +318,12 @@ public class Turret : Actor, ICombatZone
 			return;
 		}
 
-		EventUtilities.Notify(TurretGameplayStarted, this);
-
 		foreach (Block block in Blocks.Values) {
 			BeginBlockGameplay(block, AbilityActivationCoordinator);
 		}
+
+		// Announced once the blocks are in combat, so listeners reading SortedBlocks find them.
+		EventUtilities.Notify(TurretGameplayStarted, this);
 	}
 
 	public override void EndGameplay ()
