@@ -117,9 +117,7 @@ public class BattlefieldTutorialController : TutorialController
         // Completion is subscribed before the widget is shown, so a step that completes at once is
         // still seen.
         step.StepCompleted += CurrentStepCompleted;
-        // Start events are not observed in battle; this only removes any earlier subscription to
-        // them.
-        step.StepStarted -= CurrentStepStarted;
+        step.StepStarted += CurrentStepStarted;
         step.GameplayController = GameplayController;
         step.UIController = UIController;
         step.BlockSelectionUIController = BlockSelectionUIController;

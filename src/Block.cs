@@ -274,9 +274,8 @@ public class Block : CombatActor, ICombatZone
 
 	public void AddZoneModifier(Modifier localModifier)
 	{
-		// The context created here is not built from localModifier; that modifier is only handed
-		// to the current actors and is not kept for later ones.
-		ModifierContext modifierContext = new ModifierContext();
+		// The modifier reaches the block and its current actors; it is not kept for later ones.
+		ModifierContext modifierContext = localModifier.CreateContext();
 		modifierContext.Owner = this;
 		modifierContext.Target = this;
 		AddModifierContext(modifierContext);

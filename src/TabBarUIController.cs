@@ -248,8 +248,7 @@ public class TabBarUIController : MonoBehaviour
         TabBarRoot.CommitPlayNewsTabPressed += UIControllerCommitPlayNewsTab;
         TabBarRoot.CommitCollectionTabPressed += UIControllerCommitCollectionTab;
         
-        // Toggles are turned back on here, but EndListeningToUIEvents never turns them off, so tab
-        // colliders stay enabled during tutorials.
+        // Toggles are turned back on here; EndListeningToUIEvents turns them off during tutorials.
         TabBarRoot.EnableToggles(true);
     }
 
@@ -289,6 +288,8 @@ public class TabBarUIController : MonoBehaviour
         TabBarRoot.CommitSocialTabPressed -= UIControllerCommitSocialTab;
         TabBarRoot.CommitPlayNewsTabPressed -= UIControllerCommitPlayNewsTab;
         TabBarRoot.CommitCollectionTabPressed -= UIControllerCommitCollectionTab;
+
+        TabBarRoot.EnableToggles(false);
     }
 
     public void SetView(MenuViewSet view, string detailItemId)

@@ -115,7 +115,7 @@ public class TutorialStepController : MonoBehaviour
 			{
 				return null;
 			}
-			return GameplayController.GetTurret(GameplayController.LocalPlayerTurretIndex);
+			return GameplayController.GetLocalPlayerTurret();
 		}
 	}
 
