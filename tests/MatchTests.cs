@@ -124,13 +124,13 @@ public class MatchTests
 	{
 		World.Reset ();
 		Block tester = MatchScene.NewBlock ("Tester", 50f);
-		Ability volley = MatchScene.AddAbility (tester, "Volley", 0f, false, go => MatchScene.Attack (go, 1f),
+		MatchScene.AddAbility (tester, "Volley", 0f, false, go => MatchScene.Attack (go, 1f),
 			go => go.AddComponent<WaitingEffect> ().Set ("delay", 0.5f));
 		Func<GameObject, TargetingPolicy> collectibles = go => go.AddComponent<GlobalTargetingPolicy> ().Set ("neutralZones", true)
 			.Set ("requiredTraits", new List<Actor.Trait> { Actor.Trait.Collectible });
-		Ability search = MatchScene.AddAbility (tester, "Search", 0f, false,
+		MatchScene.AddAbility (tester, "Search", 0f, false,
 			go => go.AddComponent<CollectibleGatheringEffect> ().Set ("waitingTime", 1f).Set ("targeting", collectibles (go)));
-		Ability clear = MatchScene.AddAbility (tester, "Clear", 0f, false, go => go.AddComponent<ActorDismissEffect> ().Set ("targeting", collectibles (go)));
+		MatchScene.AddAbility (tester, "Clear", 0f, false, go => go.AddComponent<ActorDismissEffect> ().Set ("targeting", collectibles (go)));
 		MatchScene.Prefab (tester);
 		MatchScene scene = Started (new List<Block> { tester }, new List<Block> { MatchScene.Cannon ("Target", 50f, 0f) });
 		tester = scene.PlayerTurret.GetBlock ("Tester");

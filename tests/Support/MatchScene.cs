@@ -6,8 +6,8 @@ using UnityEngine;
 /// <summary>
 /// The Play scene's minimum and the quick match prefab its "Match Controller" clones, as the scene
 /// and prefab files would hold them. Build gives the whole world a match needs (the MenuScene
-/// singletons, the Play scene, the match prefab set as MatchController.MatchConfig); Play and Quickmatch
-/// are its parts, for a scene registered as "Play" and a match chosen from the menu.
+/// singletons, the Play scene, the match prefab set as MatchController.MatchConfig); Play and
+/// Quickmatch are its parts, for a scene registered as "Play" and a match chosen from the menu.
 /// The match: the player's turret (team 0, blocks Base and Cannon by default) against the CPU's
 /// (team 1, Base, Tower and Barracks, played by a CPUTurretInputCoordinator), one TurretBuilder
 /// each, a neutral zone whose generator drops Gold collectibles that the Base blocks pick up, gold
@@ -73,7 +73,7 @@ public sealed class MatchScene
 
 	/// <summary>
 	/// The quick match prefab. Rewards: 10 gold a unit and 20 a block defeated; a level-up costs
-	/// 20 gold; valor 20 for a won team and 10 for a won turret, 5 and 2 when lost, plus 6 a minute.
+	/// 20 gold; valor 20 for a won team and 10 for a won turret, 5 and 2 when lost, plus 60 a minute.
 	/// </summary>
 	public static MatchConfig Quickmatch (Func<GameObject, TurretBuilder> playerBuilder = null, Action<GameObject> playerInput = null,
 		List<Block> playerBlocks = null, List<Block> cpuBlocks = null)
