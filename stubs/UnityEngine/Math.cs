@@ -51,7 +51,7 @@ namespace UnityEngine
 			get { return new Vector3 (0f, 0f, 0f); }
 		}
 
-		public float sqrMagnitude
+		internal float sqrMagnitude
 		{
 			get { return x * x + y * y + z * z; }
 		}
@@ -69,16 +69,6 @@ namespace UnityEngine
 		public static Vector3 operator * (Vector3 a, float d)
 		{
 			return new Vector3 (a.x * d, a.y * d, a.z * d);
-		}
-
-		public static bool operator == (Vector3 a, Vector3 b)
-		{
-			return (a - b).sqrMagnitude < 1e-10f;
-		}
-
-		public static bool operator != (Vector3 a, Vector3 b)
-		{
-			return !(a == b);
 		}
 
 		public override bool Equals (object other)
@@ -183,7 +173,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The rotation whose forward (z) axis points along the direction, y up.</summary>
-		public static Quaternion LookRotation (Vector3 forward)
+		internal static Quaternion LookRotation (Vector3 forward)
 		{
 			double yaw = Math.Atan2 (forward.x, forward.z);
 			double pitch = -Math.Atan2 (forward.y, Math.Sqrt (forward.x * forward.x + forward.z * forward.z));
@@ -299,13 +289,7 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		private static System.Random generator = new System.Random ();
-
-		/// <summary>Host side: makes the sequence repeatable.</summary>
-		public static void InitState (int seed)
-		{
-			generator = new System.Random (seed);
-		}
+		private static readonly System.Random generator = new System.Random ();
 
 		/// <summary>An int from min (inclusive) to max (exclusive); min when max is not above it.</summary>
 		public static int Range (int min, int max)

@@ -222,7 +222,7 @@ namespace UnityEngine
 			return component;
 		}
 
-		public Component GetComponent (Type type)
+		internal Component GetComponent (Type type)
 		{
 			return components.FirstOrDefault (c => type.IsInstanceOfType (c) && !c.destroyed);
 		}
@@ -330,11 +330,6 @@ namespace UnityEngine
 			return gameObjectValue.GetComponent<T> ();
 		}
 
-		public Component GetComponent (Type type)
-		{
-			return gameObjectValue.GetComponent (type);
-		}
-
 		public bool TryGetComponent<T> (out T component)
 		{
 			component = GetComponent<T> ();
@@ -384,11 +379,6 @@ namespace UnityEngine
 				EngineHost.EnabledChanged (this);
 			}
 		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return enabledValue && gameObjectValue.live; }
-		}
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -411,11 +401,6 @@ namespace UnityEngine
 			EngineHost.CancelInvokes (this, null);
 		}
 
-		public bool IsInvoking (string methodName)
-		{
-			return EngineHost.HasInvoke (this, methodName);
-		}
-
 		public bool IsInvoking ()
 		{
 			return EngineHost.HasInvoke (this, null);
@@ -429,11 +414,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine (string methodName)
 		{
 			return EngineHost.StartCoroutine (this, (IEnumerator)Messages.Find (GetType (), methodName, 0).Invoke (this, null));
-		}
-
-		public void StopAllCoroutines ()
-		{
-			EngineHost.StopCoroutines (this);
 		}
 	}
 
