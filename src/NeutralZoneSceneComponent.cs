@@ -86,11 +86,12 @@ public class NeutralZoneSceneComponent : MonoBehaviour, IFoundationVisitor
 		if (NeutralZone == null) {
 			return;
 		}
-		// Detached before Destroy; the list itself is not cleared here.
+		// Detached before Destroy; the list is cleared after the loop.
 		foreach (var actorComponent in ActorComponents) {
 			actorComponent.transform.parent = null;
 			Destroy (actorComponent.gameObject);
 		}
+		ActorComponents.Clear ();
 	}
 
 	public void RemoveActorComponent (ActorSceneComponent actorComponent)

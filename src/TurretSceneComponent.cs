@@ -172,9 +172,8 @@ public class TurretSceneComponent : MonoBehaviour {
 	}
 
 	void AddBlockIfNeeded(Block block, int index) {
-		// Appends at the end, so a new block gets the next free height rather than the index
-		// passed in.
-		if (BlockComponents.Count < Turret.SortedBlocks.Count) {
+		// Only a block with no piece in its slot yet gets one, appended at the end.
+		if (BlockComponents.Count <= index) {
 			SetupBlockComponent(block);
 		}
 	}
