@@ -356,7 +356,7 @@ public class AbilityUIContainer : MonoBehaviour
 		button.InteractionEnabled = false;
 		// Fill runs from 1 at the start of the cooldown down to 0; for example 3 of 12 seconds
 		// elapsed gives 0.75. A Cooldown of zero makes the division undefined.
-		button.FillAmount = 1 - (cooldownContext.CooldownElapsed / cooldownContext.Ability.Cooldown);
+		button.FillAmount = 1 - (cooldownContext.CooldownElapsed / cooldownContext.Cooldown);
 	}
 	
 	public void AbilityButtonPressed(AbilityUIButton abilityButton)

@@ -389,6 +389,7 @@ public class BattlefieldUIController : BattlefieldViewController<BattlefieldUIRo
         if (turret == null || turret.Index >= Root.TurretAbilityContainers.Count) return;
 
         var container = Root.TurretAbilityContainers[turret.Index];
+        container.SetLayoutData(CalculateUIRootSize());
         container.Turret = turret;
         // Colors repeat when there are more turrets than colors, for example turret 5 with 4
         // colors gets color 1.

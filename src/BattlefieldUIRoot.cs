@@ -61,34 +61,6 @@ public class BattlefieldUIRoot : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// The containers are laid out for the root's size once the HUD is shown.
-    /// </summary>
-    public void Start()
-    {
-        var rootSize = CalculateUIRootSize();
-
-        foreach (var container in TurretAbilityContainers)
-        {
-            container.SetLayoutData(rootSize);
-        }
-
-        foreach (var controller in TurretResourcesControllers)
-        {
-            controller.TurretLevelUpContainer.SetLayoutData(rootSize);
-        }
-    }
-
-    /// <summary>
-    /// Width follows the screen ratio at the root's fixed height.
-    /// </summary>
-    private Vector2 CalculateUIRootSize()
-    {
-        var widthToHeightRatio = (float)Screen.width / (float)Screen.height;
-        var height = Root.manualHeight;
-        return new Vector2(Mathf.FloorToInt(height * widthToHeightRatio), height);
-    }
-
     public void DisableGoldUI()
     {
         foreach (var controller in TurretResourcesControllers)

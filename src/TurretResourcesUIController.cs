@@ -181,6 +181,7 @@ public class TurretResourcesUIController : MonoBehaviour {
 	private void SetupTurretLevelUpUI(Turret turret) {
 		if ((turret == null) || (TurretLevelUpContainer == null))
 			return;
+		TurretLevelUpContainer.SetLayoutData(CalculateUIRootSize());
 		TurretLevelUpContainer.Turret = turret;
 	}
 

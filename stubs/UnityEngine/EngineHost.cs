@@ -421,16 +421,22 @@ namespace UnityEngine
 			var go = obj as GameObject;
 			if (go != null)
 			{
+				// As in Unity, every component of the tree gets its messages before any is destroyed,
+				// so OnDestroy still finds its siblings.
 				List<GameObject> tree = Subtree (go);
 				foreach (GameObject member in tree)
 				{
 					foreach (Component component in member.components.ToArray ())
 					{
-						DestroyComponent (component);
+						DestroyComponent (component, false);
 					}
 				}
 				foreach (GameObject member in tree)
 				{
+					foreach (Component component in member.components)
+					{
+						component.destroyed = true;
+					}
 					member.destroyed = true;
 					member.live = false;
 				}
@@ -453,7 +459,7 @@ namespace UnityEngine
 			obj.destroyed = true;
 		}
 
-		private static void DestroyComponent (Component component)
+		private static void DestroyComponent (Component component, bool mark = true)
 		{
 			if (component.destroyed)
 			{
@@ -470,7 +476,7 @@ namespace UnityEngine
 				StopCoroutines (behaviour);
 				invokes.RemoveAll (i => i.Target == behaviour);
 			}
-			component.destroyed = true;
+			component.destroyed = mark;
 		}
 
 		#endregion
