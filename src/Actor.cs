@@ -234,6 +234,9 @@ public class Actor : MonoBehaviour
 		// Applies only the config for the current level; Level's setter applies the earlier ones
 		// as the level climbs.
 		ApplyLevelConfig(Level);
+		foreach (CombatStat stat in Stats)
+			foreach (CombatStatLogic logic in stat.GetComponents<CombatStatLogic>())
+				logic.BeginGameplay(this);
 		EventUtilities.Notify(GameplayBegan, this);
 
 		foreach (Ability ability in Abilities)

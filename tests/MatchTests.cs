@@ -160,6 +160,28 @@ public class MatchTests
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void ADefenceStatReducesTheDamageItsBlockTakes ()
+	{
+		World.Reset ();
+		Block tower = MatchScene.Cannon ("Tower", 30f, 3f);
+		var armor = new GameObject ("Armor").AddComponent<CombatStat> ();
+		armor.Amount = new FloatLinearAttribute (0.5f);
+		armor.transform.parent = tower.StatsContainer.transform;
+		var defence = new GameObject ("Defence").AddComponent<PercentageCombatStat> ().Set ("statName", "Armor").Set ("applyOperator", PercentageCombatStat.Operator.Factor);
+		defence.Amount = new FloatLinearAttribute (1f);
+		defence.gameObject.AddComponent<DefensiveStatLogic> ();
+		defence.transform.parent = tower.StatsContainer.transform;
+		MatchScene scene = Started (cpuBlocks: new List<Block> { MatchScene.BaseBlock (), tower, MatchScene.Barracks () });
+		Block built = scene.CpuTurret.GetBlock ("Tower");
+		float toughness = built.CurrentToughness;
+
+		scene.PlayerTurret.GetBlock ("Cannon").DealDamage (built, new FloatLinearAttribute (20f), null);
+
+		Assert.Equal (toughness - 10f, built.CurrentToughness);
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
 	private static MatchScene Started (List<Block> playerBlocks = null, List<Block> cpuBlocks = null)
 	{
 		MatchScene scene = MatchScene.Build (playerBlocks: playerBlocks, cpuBlocks: cpuBlocks);
