@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The block selection before a match, as the Play scene and its prefabs hold it: MatchScene's
@@ -96,12 +97,5 @@ public sealed class BlockSelectionScene
 		GameObject root = EngineHost.Prefab (new GameObject (typeof (TRoot).Name));
 		TController controller = Child (root, "Detail").AddComponent<TController> ().Wired ();
 		return root.AddComponent<TRoot> ().Set (controllerField, controller).Set ("presentationTweeners", new List<UITweener> ());
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

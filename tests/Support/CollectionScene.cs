@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The Collection view's pages (blocks, masteries, sigils) and their popups as their prefabs hold
@@ -229,18 +230,6 @@ public static class CollectionScene
 			Child (container, sigil.name).AddComponent<SigilConfig> ().Set ("element", sigil).Set ("elementComponent", view.AddComponent<TView> ().Wired ());
 		}
 		configs.Set ("uiConfigContainer", container.transform);
-	}
-
-	private static GameObject Child (Component parent, string name)
-	{
-		return Child (parent.gameObject, name);
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 
 	private static T Item<T> (GameObject parent, string identifier) where T : ItemConfig

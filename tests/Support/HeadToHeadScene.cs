@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using Prime31;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// One player's app in a head-to-head match, as HeadToHeadScene.Launch started it: the MainMenu's
@@ -184,18 +185,6 @@ public sealed class HeadToHead
 		UILabel label = Child<UILabel> (parent, name);
 		label.gameObject.AddComponent<JFGUILocalize> ();
 		return label;
-	}
-
-	private static T Child<T> (Component parent, string name) where T : Component
-	{
-		return Child<T> (parent.gameObject, name);
-	}
-
-	private static T Child<T> (GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject (name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T> ();
 	}
 
 	#endregion

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static Objects;
 
 /// <summary>The B1 match with the battlefield HUD over it and the player's turret driven from the HUD.</summary>
 public sealed class Hud
@@ -183,12 +184,5 @@ public static class HudScene
 	private static GameObject Prefab (GameObject go)
 	{
 		return EngineHost.Prefab (go);
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

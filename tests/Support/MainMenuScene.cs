@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The MainMenu scene as its scene file would hold it: the tab bar and its five view roots (Play
@@ -276,17 +277,5 @@ public static class MainMenuScene
 	private static ChatMessage Message (string chatId, string userId, string text, float ticks)
 	{
 		return new ChatMessage { ChatId = chatId, Userid = userId, Message = text, DateTicks = ticks };
-	}
-
-	private static T Child<T> (Component parent, string name) where T : Component
-	{
-		return Child<T> (parent.gameObject, name);
-	}
-
-	private static T Child<T> (GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject (name);
-		go.transform.parent = parent.transform;
-		return go.AddComponent<T> ();
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The Play scene's minimum and the quick match prefab its "Match Controller" clones, as the scene
@@ -261,12 +262,5 @@ public sealed class MatchScene
 	{
 		EngineHost.Prefab (component.gameObject);
 		return component;
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

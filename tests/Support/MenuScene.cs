@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The MainMenu's singletons and the Options view, built as the scene or their prefabs would hold
@@ -146,13 +147,6 @@ public static class MenuScene
 		controller.Set ("uiRoot", root);
 		root.gameObject.SetActive (false);
 		return root;
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 
 	private static T Item<T> (GameObject parent, string identifier) where T : ItemConfig

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The Play scene's 3D view of the MatchScene match, as the scene and its prefabs would hold it: the
@@ -119,12 +120,5 @@ public static class SceneViewScene
 			.Set ("characterAnimations", animations);
 		EngineHost.Prefab (view);
 		return unit;
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }

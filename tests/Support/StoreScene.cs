@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
+using static Objects;
 
 /// <summary>
 /// The store as the scenes and prefabs hold it: the "Store Controller" (one consumable item that
@@ -135,18 +136,6 @@ public class StoreScene
 			Child<PurchaseErrorUIController> (error, "Panel").Set ("errorLabel", Child<UILabel> (error, "Error")));
 		EngineHost.Prefab (error);
 		return root;
-	}
-
-	private static T Child<T> (GameObject parent, string name) where T : Component
-	{
-		return Child (parent, name).AddComponent<T> ();
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 
 	/// <summary>Opens the Store view as its tab does; its items page loads 0.1 s later.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static Objects;
 
 /// <summary>A built tutorial: its controller, its UI and the match or menu it runs in.</summary>
 public sealed class Tutorial
@@ -135,13 +136,6 @@ public static class TutorialScene
 		background.gameObject.SetActive (false);
 		root.Set ("presentationTweeners", new List<UITweener> ()).Set ("background", background).Set ("stepsConfigs", configs);
 		return new GameObject ("Tutorial UI Controller").AddComponent<TutorialUIController> ().Set ("uiRoot", root);
-	}
-
-	private static GameObject Child (GameObject parent, string name)
-	{
-		var child = new GameObject (name);
-		child.transform.parent = parent.transform;
-		return child;
 	}
 }
 
