@@ -432,7 +432,7 @@ namespace UnityEngine
 			set { SetParent (value); }
 		}
 
-		public void SetParent (Transform newParent)
+		internal void SetParent (Transform newParent)
 		{
 			if (ReferenceEquals (newParent, parentValue))
 			{
@@ -450,7 +450,7 @@ namespace UnityEngine
 			EngineHost.RefreshActivation (gameObject);
 		}
 
-		public Transform root
+		internal Transform root
 		{
 			get { return parentValue == null ? this : parentValue.root; }
 		}
