@@ -26,7 +26,7 @@ public class CollectionTests
 		Assert.False (page.ItemTable.Cells[0].CostLabel.gameObject.activeSelf);
 		Assert.False (page.DetailController.UnlockButton.gameObject.activeSelf);
 		Assert.Null (Object.FindObjectOfType<BlockConfirmationDetailUIRoot> ());
-		PlayerAccount saved = CollectionScene.SavedAccount ();
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		Assert.Equal (50, saved.Archive.ValorPoints);
 		Assert.True (saved.Archive.GetBlockEntry (block).Unlocked);
 		Assert.Empty (EngineHost.Exceptions);
@@ -77,7 +77,7 @@ public class CollectionTests
 		Assert.Equal ("50", page.ValorLabel.text);
 		Assert.Equal ("mastery_level_1", page.ItemTable.Cells[0].MasteryLevelSprite.spriteName);
 		Assert.Null (detail.MasteryDetailUIController);
-		Archive saved = CollectionScene.SavedAccount ().Archive;
+		Archive saved = MenuScene.SavedAccount ().Archive;
 		Assert.Equal (50, saved.ValorPoints);
 		Assert.Equal (1, saved.GetBlockEntry (Entry ().BlockItem).MasteryLevel);
 		Assert.Equal (Entry ().Masteries, saved.GetBlockEntry (Entry ().BlockItem).Masteries);
@@ -159,7 +159,7 @@ public class CollectionTests
 		Assert.Equal (1, session.GetSigilEntry (sigil).Count);
 		Assert.Equal (new[] { null, sigil.Sigil, null }, session.InscribedSigils);
 		Assert.Equal (new[] { false, true, false }, inscribed.Items.Select (slot => slot.GetComponentInChildren<InscribedSigilUIComponent> () != null));
-		Archive saved = CollectionScene.SavedAccount ().Archive;
+		Archive saved = MenuScene.SavedAccount ().Archive;
 		Assert.Equal (40, saved.ValorPoints);
 		Assert.Equal (1, saved.SigilSession.GetSigilEntry (sigil).Count);
 		Assert.Equal (session.InscribedSigils, saved.SigilSession.InscribedSigils);

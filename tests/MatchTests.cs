@@ -22,8 +22,7 @@ public class MatchTests
 		// Lost team 5, lost turret 2, and 60 a minute.
 		int reward = 5 + 2 + Mathf.FloorToInt (scene.Gameplay.MatchDurationTimer.TimeElapsed);
 		Assert.Equal (reward, scene.PlayerTurret.Reward);
-		PlayerPrefs.Reload ();
-		PlayerAccount saved = new PlayerAccountJSONAdapter ().GetModel (new PlayerPrefsJSONSerializer (PlayerAccountController.AccountPlayerPrefsKey).Deserialize ());
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		Assert.Equal (reward, saved.Archive.ValorPoints);
 		Assert.Equal (1, saved.CompletedMatches[MatchConfig.MatchCategory.Quickmatch]);
 		Assert.Equal (0, saved.WonMatches[MatchConfig.MatchCategory.Quickmatch]);

@@ -78,8 +78,7 @@ public class MenuTests
 		EndMatch (MatchController.SharedController.GetComponentInChildren<MatchConfig> (), true);
 		EngineHost.RunFrames (2);
 
-		PlayerPrefs.Reload ();
-		PlayerAccount saved = new PlayerAccountJSONAdapter ().GetModel (new PlayerPrefsJSONSerializer (PlayerAccountController.AccountPlayerPrefsKey).Deserialize ());
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		Assert.True (saved.GetStoryMissionEntry (menu.Missions[0]).Completed);
 		Assert.True (saved.GetStoryMissionEntry (menu.Missions[1]).Unlocked);
 		Assert.Empty (EngineHost.Exceptions);

@@ -31,7 +31,7 @@ public class TutorialTests
 		Assert.True (tutorial.Match.PlayerWon.Value);
 		Assert.False (tutorial.StepUI ("Fight").IsActive);
 		Assert.False (tutorial.UIRoot.gameObject.activeSelf);
-		PlayerAccount saved = CollectionScene.SavedAccount ();
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		Assert.Equal (PlayerAccount.AccountLevel.UnlockFirstBlocks, saved.Level);
 		Assert.Equal (50, saved.Archive.ValorPoints);
 		Assert.Empty (EngineHost.Exceptions);
@@ -106,7 +106,7 @@ public class TutorialTests
 		Assert.False (tutorial.UIRoot.gameObject.activeSelf);
 		Assert.Equal (MenuViewSet.PlayNews, tabBar.CurrentView);
 		Assert.All (tabBar.TabBarRoot.Toggles, toggle => Assert.True (toggle.GetComponent<BoxCollider> ().enabled));
-		PlayerAccount saved = CollectionScene.SavedAccount ();
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		Assert.Equal (PlayerAccount.AccountLevel.LevelUpTutorial, saved.Level);
 		Assert.True (saved.Archive.GetBlockEntry (ArchiveController.SharedController.GetBlockItem ("block_a")).Unlocked);
 		Assert.Equal (20, saved.Archive.ValorPoints);
@@ -122,7 +122,7 @@ public class TutorialTests
 		Assert.False (tutorial.StepUI ("Unlock").IsActive);
 		Assert.False (tutorial.UIRoot.gameObject.activeSelf);
 		Assert.Equal (MenuViewSet.PlayNews, tutorial.Menu.TabBar.CurrentView);
-		Assert.Equal (PlayerAccount.AccountLevel.LevelUpTutorial, CollectionScene.SavedAccount ().Level);
+		Assert.Equal (PlayerAccount.AccountLevel.LevelUpTutorial, MenuScene.SavedAccount ().Level);
 		Assert.Empty (EngineHost.Exceptions);
 	}
 }

@@ -21,8 +21,8 @@ public static class CollectionScene
 	{
 		var archive = new GameObject (ArchiveController.PrefabName).AddComponent<ArchiveController> ();
 		GameObject blocks = Child (archive.gameObject, "Blocks");
-		Item<BlockArchiveItem> (blocks, "block_1").Set ("valorCost", 100);
-		Item<BlockArchiveItem> (blocks, "block_2").Set ("valorCost", 300);
+		MenuScene.Item<BlockArchiveItem> (blocks, "block_1").Set ("valorCost", 100);
+		MenuScene.Item<BlockArchiveItem> (blocks, "block_2").Set ("valorCost", 300);
 
 		var levels = new List<MasteryLevelArchiveItem> ();
 		for (int level = 0; level < 4; level++)
@@ -39,7 +39,7 @@ public static class CollectionScene
 			{
 				GameObject tierObject = Child (treeObject, "Tier " + tree + tier);
 				tiers.Add (tierObject.AddComponent<MasteryTier> ().Set ("masteryItems", new List<MasteryArchiveItem> {
-					Item<MasteryArchiveItem> (tierObject, tree + tier + "x"), Item<MasteryArchiveItem> (tierObject, tree + tier + "y") }));
+					MenuScene.Item<MasteryArchiveItem> (tierObject, tree + tier + "x"), MenuScene.Item<MasteryArchiveItem> (tierObject, tree + tier + "y") }));
 			}
 			trees.Add (treeObject.AddComponent<MasteryTree> ().Set ("tiers", tiers));
 		}
@@ -48,7 +48,7 @@ public static class CollectionScene
 		var collection = new List<Sigil> ();
 		foreach (string identifier in new[] { "sigil_1", "sigil_2" })
 		{
-			SigilArchiveItem item = Item<SigilArchiveItem> (sigils, identifier).Set ("valorCost", collection.Count == 0 ? 60 : 200);
+			SigilArchiveItem item = MenuScene.Item<SigilArchiveItem> (sigils, identifier).Set ("valorCost", collection.Count == 0 ? 60 : 200);
 			collection.Add (item.gameObject.AddComponent<Sigil> ().Set ("level", collection.Count));
 			item.Set ("sigil", collection[collection.Count - 1]);
 		}
@@ -149,13 +149,6 @@ public static class CollectionScene
 		return page;
 	}
 
-	/// <summary>The account as a new launch reads it back from PlayerPrefs "PlayerAccount".</summary>
-	public static PlayerAccount SavedAccount ()
-	{
-		PlayerPrefs.Reload ();
-		return new PlayerAccountJSONAdapter ().GetModel (new PlayerPrefsJSONSerializer (PlayerAccountController.AccountPlayerPrefsKey).Deserialize ());
-	}
-
 	/// <summary>
 	/// Sets the component's unset serialized NGUI widget and button fields to new children named
 	/// after the fields, as its prefab wires them.
@@ -230,10 +223,5 @@ public static class CollectionScene
 			Child (container, sigil.name).AddComponent<SigilConfig> ().Set ("element", sigil).Set ("elementComponent", view.AddComponent<TView> ().Wired ());
 		}
 		configs.Set ("uiConfigContainer", container.transform);
-	}
-
-	private static T Item<T> (GameObject parent, string identifier) where T : ItemConfig
-	{
-		return Child (parent, identifier).AddComponent<T> ().Set ("identifier", identifier).Set ("title", identifier);
 	}
 }

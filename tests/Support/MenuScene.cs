@@ -149,8 +149,16 @@ public static class MenuScene
 		return root;
 	}
 
-	private static T Item<T> (GameObject parent, string identifier) where T : ItemConfig
+	/// <summary>An item config on its own child, named and titled by its identifier.</summary>
+	public static T Item<T> (GameObject parent, string identifier) where T : ItemConfig
 	{
 		return Child (parent, identifier).AddComponent<T> ().Set ("identifier", identifier).Set ("title", identifier);
+	}
+
+	/// <summary>The account as a new launch reads it back from PlayerPrefs "PlayerAccount".</summary>
+	public static PlayerAccount SavedAccount ()
+	{
+		PlayerPrefs.Reload ();
+		return new PlayerAccountJSONAdapter ().GetModel (new PlayerPrefsJSONSerializer (PlayerAccountController.AccountPlayerPrefsKey).Deserialize ());
 	}
 }

@@ -163,8 +163,7 @@ public class StoreScene
 	public static bool BlockUnlockedAndSaved ()
 	{
 		BlockArchiveItem block = ArchiveController.SharedController.GetBlockItem (BlockId);
-		PlayerPrefs.Reload ();
-		PlayerAccount saved = new PlayerAccountJSONAdapter ().GetModel (new PlayerPrefsJSONSerializer (PlayerAccountController.AccountPlayerPrefsKey).Deserialize ());
+		PlayerAccount saved = MenuScene.SavedAccount ();
 		return ArchiveController.SharedController.IsItemUnlocked (block) && saved != null && saved.Archive.GetBlockEntry (block).Unlocked;
 	}
 
