@@ -43,7 +43,7 @@ namespace UnityEngine
 		/// <summary>Exceptions the game's messages threw; Unity logs them and goes on, and so does the host.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception> ();
 
-		public static int FrameCount { get; private set; }
+		internal static int FrameCount { get; private set; }
 
 		public static bool QuitRequested { get; internal set; }
 
@@ -428,7 +428,7 @@ namespace UnityEngine
 				{
 					foreach (Component component in member.components.ToArray ())
 					{
-						DestroyComponent (component, false);
+						SendDestroyMessages (component);
 					}
 				}
 				foreach (GameObject member in tree)
@@ -452,19 +452,17 @@ namespace UnityEngine
 					DestroyNow (c.gameObject);
 					return;
 				}
-				DestroyComponent (c);
+				SendDestroyMessages (c);
+				c.destroyed = true;
 				c.gameObjectValue.components.Remove (c);
 				return;
 			}
 			obj.destroyed = true;
 		}
 
-		private static void DestroyComponent (Component component, bool mark = true)
+		/// <summary>OnDisable and OnDestroy, with the component's coroutines and invokes stopped.</summary>
+		private static void SendDestroyMessages (Component component)
 		{
-			if (component.destroyed)
-			{
-				return;
-			}
 			SendDisable (component);
 			var behaviour = component as MonoBehaviour;
 			if (behaviour != null)
@@ -476,7 +474,6 @@ namespace UnityEngine
 				StopCoroutines (behaviour);
 				invokes.RemoveAll (i => i.Target == behaviour);
 			}
-			component.destroyed = mark;
 		}
 
 		#endregion
