@@ -231,65 +231,37 @@ public static class GoogleIABManager
 
 	internal static void RaiseBillingSupported()
 	{
-		Action handler = billingSupportedEvent;
-		if (handler != null)
-		{
-			handler();
-		}
+		EventUtilities.Notify(billingSupportedEvent);
 	}
 
 	internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skuInfos)
 	{
-		Action<List<GooglePurchase>, List<GoogleSkuInfo>> handler = queryInventorySucceededEvent;
-		if (handler != null)
-		{
-			handler(purchases, skuInfos);
-		}
+		EventUtilities.Notify(queryInventorySucceededEvent, purchases, skuInfos);
 	}
 
 	internal static void RaisePurchaseCompleteAwaitingVerification(string purchaseData, string signature)
 	{
-		Action<string, string> handler = purchaseCompleteAwaitingVerificationEvent;
-		if (handler != null)
-		{
-			handler(purchaseData, signature);
-		}
+		EventUtilities.Notify(purchaseCompleteAwaitingVerificationEvent, purchaseData, signature);
 	}
 
 	internal static void RaisePurchaseSucceeded(GooglePurchase purchase)
 	{
-		Action<GooglePurchase> handler = purchaseSucceededEvent;
-		if (handler != null)
-		{
-			handler(purchase);
-		}
+		EventUtilities.Notify(purchaseSucceededEvent, purchase);
 	}
 
 	internal static void RaisePurchaseFailed(string error, int reasonCode)
 	{
-		Action<string, int> handler = purchaseFailedEvent;
-		if (handler != null)
-		{
-			handler(error, reasonCode);
-		}
+		EventUtilities.Notify(purchaseFailedEvent, error, reasonCode);
 	}
 
 	internal static void RaiseConsumePurchaseSucceeded(GooglePurchase purchase)
 	{
-		Action<GooglePurchase> handler = consumePurchaseSucceededEvent;
-		if (handler != null)
-		{
-			handler(purchase);
-		}
+		EventUtilities.Notify(consumePurchaseSucceededEvent, purchase);
 	}
 
 	internal static void RaiseConsumePurchaseFailed(string error)
 	{
-		Action<string> handler = consumePurchaseFailedEvent;
-		if (handler != null)
-		{
-			handler(error);
-		}
+		EventUtilities.Notify(consumePurchaseFailedEvent, error);
 	}
 
 	#endregion

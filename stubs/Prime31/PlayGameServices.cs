@@ -339,29 +339,17 @@ namespace Prime31
 
 		internal static void RaiseAuthenticationSucceeded(string playerId)
 		{
-			Action<string> handler = authenticationSucceededEvent;
-			if (handler != null)
-			{
-				handler(playerId);
-			}
+			EventUtilities.Notify(authenticationSucceededEvent, playerId);
 		}
 
 		internal static void RaiseAuthenticationFailed(string error)
 		{
-			Action<string> handler = authenticationFailedEvent;
-			if (handler != null)
-			{
-				handler(error);
-			}
+			EventUtilities.Notify(authenticationFailedEvent, error);
 		}
 
 		internal static void RaiseLoadPlayerCompleted(GPGPlayerInfo info, string error)
 		{
-			Action<GPGPlayerInfo, string> handler = loadPlayerCompletedEvent;
-			if (handler != null)
-			{
-				handler(info, error);
-			}
+			EventUtilities.Notify(loadPlayerCompletedEvent, info, error);
 		}
 
 		#endregion
@@ -436,29 +424,17 @@ namespace Prime31
 
 		internal static void RaiseLoadMatchesCompleted(bool success, string error, List<GPGTurnBasedMatch> matches)
 		{
-			Action<bool, string, List<GPGTurnBasedMatch>> handler = loadMatchesCompletedEvent;
-			if (handler != null)
-			{
-				handler(success, error, matches);
-			}
+			EventUtilities.Notify(loadMatchesCompletedEvent, success, error, matches);
 		}
 
 		internal static void RaiseMatchChanged(GPGTurnBasedMatch match)
 		{
-			Action<GPGTurnBasedMatch> handler = matchChangedEvent;
-			if (handler != null)
-			{
-				handler(match);
-			}
+			EventUtilities.Notify(matchChangedEvent, match);
 		}
 
 		internal static void RaiseMatchFailed(string error)
 		{
-			Action<string> handler = matchFailedEvent;
-			if (handler != null)
-			{
-				handler(error);
-			}
+			EventUtilities.Notify(matchFailedEvent, error);
 		}
 
 		#endregion
