@@ -45,7 +45,7 @@ public static class MainMenuScene
 	/// </summary>
 	public static MainMenu Start (PlayerAccount.AccountLevel level)
 	{
-		RegisterSingletons ();
+		MenuScene.RegisterSingletons ();
 		FirstScene.Register ();
 		var menu = new MainMenu ();
 		EngineHost.RegisterScene ("MainMenu", (int)SceneConfig.Scenes.MainMenu, () =>
@@ -60,25 +60,6 @@ public static class MainMenuScene
 		EngineHost.RunUntil (() => menu.TabBar != null && menu.TabBar.CurrentView != MenuViewSet.None, 100);
 		EngineHost.RunFrames (3);
 		return menu;
-	}
-
-	/// <summary>
-	/// The account, options, music and audio clip wrapper (menu select and cancel clips) as the
-	/// Resources prefabs SingletonUtility instantiates on first use, so they live on in any scene.
-	/// </summary>
-	private static void RegisterSingletons ()
-	{
-		EngineHost.Build (() =>
-		{
-			MenuScene.Account ();
-			MenuScene.Options ();
-			MenuScene.Music ();
-			MenuScene.Clips (MenuScene.SelectClip, MenuScene.CancelClip);
-			foreach (string name in new[] { PlayerAccountController.PrefabName, OptionsController.PrefabName, MusicController.SharedControllerPrefabName, "Audio Clip Wrapper" })
-			{
-				EngineHost.RegisterResource (SingletonUtility.PrefabFolder + name, EngineHost.Prefab (GameObject.Find (name)));
-			}
-		});
 	}
 
 	private static void Build (MainMenu menu)
