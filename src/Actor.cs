@@ -231,7 +231,7 @@ public class Actor : MonoBehaviour
 		if (Zone == null || AbilityActivationCoordinator == null)
 			return;
 		
-		// Applies only the config for the current level; Level's setter applies the earlier ones
+		// Applies only the config for the current level; Level's setter applies the later ones
 		// as the level climbs.
 		ApplyLevelConfig(Level);
 		foreach (CombatStat stat in Stats)

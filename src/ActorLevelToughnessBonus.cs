@@ -29,8 +29,7 @@ public class ActorLevelToughnessBonus : ActorLevelBonus
 		{
 			return;
 		}
-		// Toughness is added rather than keyed, so each call to Apply raises it again; applying
-		// the same level twice doubles the gain.
+		// Toughness is added rather than keyed, so each call to Apply raises it again.
 		combatActor.AddToughness(Bonus);
 	}
 	

@@ -122,10 +122,10 @@ public class Block : CombatActor, ICombatZone
 		BeginListeningToActorEvents(actor);
 		actor.Zone = this;
 		actor.AbilityActivationCoordinator = this.AbilityActivationCoordinator;
-		// Brings the new actor up to the block's level; this applies its level configs before
-		// BeginGameplay.
-		actor.Level = Level;
+		// Begins at level 0, then brings the new actor up to the block's level, so each level
+		// config applies once.
 		actor.BeginGameplay();
+		actor.Level = Level;
 	}
 
 	public void RemoveActor(Actor actor)

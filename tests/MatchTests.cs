@@ -181,6 +181,30 @@ public class MatchTests
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void AUnitJoiningALevelledBlockGetsEachLevelBonusOnce ()
+	{
+		World.Reset ();
+		Block kennel = MatchScene.Barracks ();
+		MatchScene.Levels (((UnitCreationEffect)kennel.Abilities[0].Effects[0]).UnitPrefab, 0f, 4f);
+		MatchScene scene = Started (new List<Block> { MatchScene.BaseBlock (), kennel });
+		Block built = scene.PlayerTurret.GetBlock ("Barracks");
+		scene.PlayerTurret.Gold = 20;
+		((TurretInputController)scene.Instance.InputControllers[0]).LevelUpBlock (built);
+		Assert.Equal (1, built.Level);
+
+		EngineHost.RunFrames (10);
+		Assert.True (built.ActivateAbility (built.Abilities[0]));
+		Assert.True (EngineHost.RunUntil (() => built.Actors.Count > 0, 50));
+
+		// The Soldier's 10 toughness and its level 1 bonus of 4, once.
+		var soldier = (CombatActor)built.Actors[0];
+		Assert.Equal (1, soldier.Level);
+		Assert.Equal (14f, soldier.Toughness);
+		Assert.Equal (14f, soldier.CurrentToughness);
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
 	private static MatchScene Started (List<Block> playerBlocks = null, List<Block> cpuBlocks = null)
 	{
 		MatchScene scene = MatchScene.Build (playerBlocks: playerBlocks, cpuBlocks: cpuBlocks);

@@ -198,14 +198,19 @@ public sealed class MatchScene
 	/// </summary>
 	public static Block NewBlock (string name, float toughness)
 	{
-		Block block = NewActor<Block> (name, Actor.Trait.Block, toughness);
-		GameObject levels = Child (block.gameObject, "Levels");
+		return Levels (NewActor<Block> (name, Actor.Trait.Block, toughness), 2f, 10f);
+	}
+
+	/// <summary>Gives an actor two levels: level 0 adds nothing, level 1 adds the Attack and toughness given.</summary>
+	public static T Levels<T> (T actor, float attack, float toughness) where T : Actor
+	{
+		GameObject levels = Child (actor.gameObject, "Levels");
 		Child (levels, "Level 0").AddComponent<ActorLevelConfig> ();
 		GameObject level1 = Child (levels, "Level 1");
 		level1.AddComponent<ActorLevelConfig> ().Set ("bonusContainer", level1);
-		Child (level1, "Attack").AddComponent<ActorLevelStatBonus> ().Set ("bonus", 2f);
-		Child (level1, "Toughness").AddComponent<ActorLevelToughnessBonus> ().Set ("bonus", 10f);
-		return block.Set ("levelConfigsContainer", levels);
+		Child (level1, "Attack").AddComponent<ActorLevelStatBonus> ().Set ("bonus", attack);
+		Child (level1, "Toughness").AddComponent<ActorLevelToughnessBonus> ().Set ("bonus", toughness);
+		return actor.Set ("levelConfigsContainer", levels);
 	}
 
 	private static T NewActor<T> (string name, Actor.Trait trait, float toughness) where T : CombatActor
