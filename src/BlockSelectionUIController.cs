@@ -367,6 +367,7 @@ public class BlockSelectionUIController : MonoBehaviour
 		// The confirmed cell is locked so the same slot cannot be confirmed or toggled again.
 		itemCell.ConfirmButton.gameObject.SetActive(false);
 		itemCell.Toggle.enabled = false;
+		root.ItemTable.SelectedCellIndentifier = null;
 		// Moves on to the next slot; later selections replace the block at this new index, leaving
 		// the confirmed block alone.
 		this.ActualBuilderIndex++;

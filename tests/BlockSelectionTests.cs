@@ -35,6 +35,24 @@ public class BlockSelectionTests
 	}
 
 	[Fact]
+	public void AConfirmedBlocksCellOffersNoConfirmButtonAfterShowAll ()
+	{
+		World.Reset ();
+		BlockSelectionScene scene = BlockSelectionScene.Build ();
+		EngineHost.RunFrames (10);
+		scene.Cell ("block_b").ButtonWasPressed ();
+		scene.Cell ("block_b").ConfirmButtonWasPressed ();
+		EngineHost.RunFrames (6);
+
+		scene.Root.ShowAllToggle.Toggle.value = true;
+		scene.Root.ShowAllToggle.OnTogglePressed ();
+		EngineHost.RunFrames (2);
+
+		Assert.False (scene.Cell ("block_b").ConfirmButton.gameObject.activeSelf);
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void UnlockingABlockBeyondTheValorUnlocksNothingAndKeepsTheValor ()
 	{
 		World.Reset ();
