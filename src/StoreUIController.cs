@@ -164,10 +164,15 @@ public class StoreUIController : MenuViewController<StoreUIRoot>
 
 	private void StorePurchaseCompleted(StoreController storeController, StoreItemConfig item, StoreController.ValidationResult validationResult)
 	{
-		// An invalid validation result is ignored. The store listeners stay attached and the wait
-		// dialog stays open.
-		if( storeController == null || item == null || validationResult == StoreController.ValidationResult.Invalid )
+		if( storeController == null || item == null )
 		{
+			return;
+		}
+		// An invalid validation result unlocks nothing; the wait dialog closes and the store
+		// listeners end with it.
+		if( validationResult == StoreController.ValidationResult.Invalid )
+		{
+			this.DismissPurchaseWaitRoot( this.purchaseWaitUIRoot );
 			return;
 		}
 
@@ -345,9 +350,10 @@ public class StoreUIController : MenuViewController<StoreUIRoot>
 			return;
 		}
 
-		// Every dismissal of the wait dialog also drops the restore listeners and ErrorRaised, for
+		// Every dismissal of the wait dialog also drops the restore and purchase listeners, for
 		// both purchase and restore flows.
 		this.EndListeningToRestoreEvents();
+		this.EndListeningToStoreEvents();
 		
 		UnityEngine.Object.Destroy( purchaseWaitUIRoot );
 		this.purchaseWaitUIRoot = null;

@@ -35,6 +35,26 @@ public class StoreTests
 	}
 
 	[Fact]
+	public void AfterAFailedPurchaseTheNextOneShowsOnePopup ()
+	{
+		World.Reset ();
+		StoreScene store = StoreScene.Build ();
+		store.OpenItem ().OnBuyButtonPressed ();
+		EngineHost.RunFrames (5);
+		Object.FindObjectOfType<PurchaseErrorUIRoot> ().OnCloseButtonPressed ();
+		GoogleIAB.TestSetPaid (true);
+
+		store.OpenItem ().OnBuyButtonPressed ();
+		EngineHost.RunFrames (5);
+
+		Assert.True (StoreScene.BlockUnlockedAndSaved ());
+		Assert.Single (Object.FindObjectsOfType (typeof (PurchaseCompletedUIRoot)));
+		Assert.False (StoreScene.Shows<PurchaseErrorUIRoot> ());
+		Assert.Null (GameObject.Find ("Purchase Wait(Clone)"));
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void RestoreUnlocksTheBlockOfAnItemBoughtAndNotYetConsumed ()
 	{
 		World.Reset ();
@@ -68,6 +88,7 @@ public class StoreTests
 			Assert.Single (server.Received);
 			Assert.False (StoreScene.BlockUnlockedAndSaved ());
 			Assert.False (StoreScene.Shows<PurchaseCompletedUIRoot> ());
+			Assert.Null (GameObject.Find ("Purchase Wait(Clone)"));
 			Assert.Empty (EngineHost.Exceptions);
 		}
 	}
