@@ -516,8 +516,9 @@ public class BlockSceneComponent : ActorSceneComponent {
     unitComponent.TransformsForActor = TransformsForActor;
     unitComponent.PositiveColor = PositiveColor;
     unitComponent.NegativeColor = NegativeColor;
-    // The unit is assigned last, after the look target, transforms and colours are in place, and
-    // the appearance config is then applied to its renderers.
+    // The unit is assigned last, after the look target, transforms and colours are in place; its
+    // setter lays out the characters and plays the creation effect, and the appearance config is
+    // then applied to its renderers.
     unitComponent.Unit = unit;
     CurrentAppearanceConfig.Apply(unitComponent);
   }

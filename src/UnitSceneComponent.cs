@@ -86,6 +86,9 @@ public class UnitSceneComponent : ActorSceneComponent {
       // character through TransformsForActor and gets nothing for an unregistered unit.
       AddToTransforms();
       SetupCharacterAnimations();
+      // The characters are laid out for the new unit first, so they know it when the creation
+      // effect plays their spawn sound.
+      SetupCharacterTransforms();
       PlayCreationEffect();
       // Listening starts last, so no event reaches this component before its transforms and
       // animations are ready.

@@ -24,6 +24,7 @@ public class SceneViewTests
 		Assert.All (match.CpuTurret.SortedBlocks.SelectMany (block => block.Actors).OfType<Unit> (),
 			unit => Assert.Equal (unit, view.TransformsForActor[unit].GetComponent<UnitSceneComponent> ().Unit));
 		CharacterSceneComponent character = soldier.CharacterComponents[0];
+		Assert.Equal (SceneViewScene.SpawnClip, Assert.Single (character.AudioSource.OneShots).name);
 		Transform target = character.MovementController.ToTransform;
 		Assert.Contains (view.Root.TurretComponents[0].BlockComponents, block => block.transform == target);
 		Assert.Equal ("Attack", Assert.Single (character.Animator.Triggers));

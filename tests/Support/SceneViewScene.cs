@@ -13,9 +13,14 @@ using static Objects;
 /// </summary>
 public static class SceneViewScene
 {
+	/// <summary>The clip of the Soldier's "Spawn" sound, held by the audio clip wrapper.</summary>
+	public const string SpawnClip = "Soldier Spawn";
+
 	public static BattlefieldSceneController Build (MatchScene match)
 	{
 		Configs ();
+		Child (AudioClipWrapper.MainWrapper, SpawnClip).AddComponent<AudioClipContainer> ()
+			.Set ("audioClips", new List<AudioClip> { new AudioClip { name = SpawnClip } });
 		var rootObject = new GameObject ("Battlefield Scene Root");
 		var turrets = new List<TurretSceneComponent> ();
 		foreach (float x in new[] { -10f, 10f })
@@ -101,7 +106,10 @@ public static class SceneViewScene
 		return block;
 	}
 
-	/// <summary>A soldier of one character, whose animator has an "Attack" trigger for attacks and a "Death" one.</summary>
+	/// <summary>
+	/// A soldier of one character, whose animator has an "Attack" trigger for attacks and a "Death"
+	/// one; it is created with a placeholder effect and its "Spawn" sound.
+	/// </summary>
 	private static UnitSceneComponent SoldierView ()
 	{
 		var view = new GameObject ("Soldier View");
@@ -109,7 +117,10 @@ public static class SceneViewScene
 		character.AddComponent<Animator> ();
 		var movement = character.AddComponent<MovementController> ().Set ("movementDelay", new FloatLinearAttribute (0f))
 			.Set ("movementDuration", new FloatLinearAttribute (1f));
-		var characterComponent = character.AddComponent<CharacterSceneComponent> ().Set ("movementController", movement);
+		var characterComponent = character.AddComponent<CharacterSceneComponent> ().Set ("movementController", movement)
+			.Set ("audioSource", character.AddComponent<AudioSource> ());
+		var sounds = Child<ActorSceneSounds> (view, "Sounds").Set ("soundConfigs", new List<SoundEffectConfig> {
+			new SoundEffectConfig ().Set ("soundToPlay", UnitSceneComponent.SpawnSoundEffectName).Set ("clipName", SpawnClip) });
 		var animations = new List<CharacterSceneAnimation> {
 			Child (view, "Attack").AddComponent<CharacterSceneAnimation> ().Set ("traits", new List<AbilityEffect.Trait> { AbilityEffect.Trait.Attack })
 				.Set ("animatorTriggerName", "Attack"),
@@ -117,7 +128,8 @@ public static class SceneViewScene
 				.Set ("animatorTriggerName", "Death")
 		};
 		UnitSceneComponent unit = view.AddComponent<UnitSceneComponent> ().Set ("characterComponents", new List<CharacterSceneComponent> { characterComponent })
-			.Set ("characterAnimations", animations);
+			.Set ("characterAnimations", animations).Set ("characterSounds", sounds)
+			.Set ("creationEffectPrefab", EngineHost.Prefab (new GameObject ("Creation Effect")));
 		EngineHost.Prefab (view);
 		return unit;
 	}
