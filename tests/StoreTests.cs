@@ -20,7 +20,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void AnUnpaidPurchaseUnlocksNothingAndShowsTheError ()
+	public void AnUnpaidPurchaseUnlocksNothingAndShowsTheErrorAndTheNextPaidOneShowsOnePopup ()
 	{
 		World.Reset ();
 		StoreScene store = StoreScene.Build ();
@@ -31,19 +31,10 @@ public class StoreTests
 		Assert.False (StoreScene.BlockUnlockedAndSaved ());
 		Assert.True (StoreScene.Shows<PurchaseErrorUIRoot> ());
 		Assert.False (StoreScene.Shows<PurchaseCompletedUIRoot> ());
-		Assert.Empty (EngineHost.Exceptions);
-	}
 
-	[Fact]
-	public void AfterAFailedPurchaseTheNextOneShowsOnePopup ()
-	{
-		World.Reset ();
-		StoreScene store = StoreScene.Build ();
-		store.OpenItem ().OnBuyButtonPressed ();
-		EngineHost.RunFrames (5);
+		// Closed, then bought again with billing paid.
 		Object.FindObjectOfType<PurchaseErrorUIRoot> ().OnCloseButtonPressed ();
 		GoogleIAB.TestSetPaid (true);
-
 		store.OpenItem ().OnBuyButtonPressed ();
 		EngineHost.RunFrames (5);
 
