@@ -10,12 +10,7 @@ public class AccountTests
 	public void ANewLaunchReadsBackTheSavedAccountAndOptions ()
 	{
 		World.Reset ();
-		EngineHost.Build (() =>
-		{
-			MenuScene.Account ();
-			MenuScene.Catalog ();
-			MenuScene.Options ();
-		});
+		MenuScene.Launch ();
 		PlayerAccount account = PlayerAccountController.SharedController.Account;
 		ArchiveController archive = ArchiveController.SharedController;
 		StoryMissionsController missions = StoryMissionsController.SharedController;
@@ -60,12 +55,7 @@ public class AccountTests
 	public void ATamperedSaveIsRefusedAndAFreshAccountComesBack ()
 	{
 		World.Reset ();
-		EngineHost.Build (() =>
-		{
-			MenuScene.Account ();
-			MenuScene.Catalog ();
-			MenuScene.Options ();
-		});
+		MenuScene.Launch ();
 		PlayerAccountController.SharedController.Level = PlayerAccount.AccountLevel.Unlocked;
 		ArchiveController.SharedController.ValorPoints = 40;
 		EngineHost.RunFrames (2);

@@ -11,12 +11,7 @@ public static class Program
 {
 	public static int Main ()
 	{
-		EngineHost.Build (() =>
-		{
-			MenuScene.Account ();
-			MenuScene.Catalog ();
-			MenuScene.Options ();
-		});
+		MenuScene.Launch ();
 		PlayerAccount account = PlayerAccountController.SharedController.Account;
 		Archive archive = account.Archive;
 		Console.WriteLine ("level " + account.Level);

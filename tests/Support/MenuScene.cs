@@ -33,6 +33,17 @@ public static class MenuScene
 		});
 	}
 
+	/// <summary>A launch of the game on the saved files: the account, the catalog and the options.</summary>
+	public static void Launch ()
+	{
+		EngineHost.Build (() =>
+		{
+			Account ();
+			Catalog ();
+			Options ();
+		});
+	}
+
 	public static PlayerAccountController Account ()
 	{
 		return new GameObject (PlayerAccountController.PrefabName).AddComponent<PlayerAccountController> ();
