@@ -99,11 +99,11 @@ public class AudioClipWrapper : MonoBehaviour {
 
 	public void ResumeAudioSources() {
 		foreach (AudioSource audioSource in audioSources) {
-			// Only sources still playing get Play again; paused ones are skipped.
-			if (!audioSource.isPlaying) {
+			// Sources still playing are skipped; paused ones continue from where they stopped.
+			if (audioSource.isPlaying) {
 				continue;
 			}
-			audioSource.Play();
+			audioSource.UnPause();
 		}
 	}
 

@@ -303,6 +303,7 @@ namespace UnityEngine
 		public float volume = 1f;
 		public bool mute;
 		public bool isPlaying { get; private set; }
+		private bool paused;
 
 		/// <summary>Host side: the clips played with PlayOneShot, in order.</summary>
 		public readonly List<AudioClip> OneShots = new List<AudioClip> ();
@@ -310,6 +311,7 @@ namespace UnityEngine
 		public void Play ()
 		{
 			isPlaying = clip != null;
+			paused = false;
 		}
 
 		public void PlayDelayed (float delay)
@@ -324,12 +326,20 @@ namespace UnityEngine
 
 		public void Pause ()
 		{
+			paused = paused || isPlaying;
 			isPlaying = false;
+		}
+
+		public void UnPause ()
+		{
+			isPlaying = paused;
+			paused = false;
 		}
 
 		public void Stop ()
 		{
 			isPlaying = false;
+			paused = false;
 		}
 	}
 
