@@ -54,6 +54,8 @@ public class CPUTurretInputCoordinator : InputCoordinator<TurretInputController>
 	
 	List<CPUActivationContext> abilityContexts;
 
+	List<Actor> subscribedActors = new List<Actor>();
+
 	public List<CPUActivationContext> AbilityContexts {
 		get {
 			return abilityContexts ?? (abilityContexts = new List<CPUActivationContext>());
@@ -84,6 +86,8 @@ public class CPUTurretInputCoordinator : InputCoordinator<TurretInputController>
 		base.ResetInput();
 		
 		EndListeningToTurretBlocksEvents();
+
+		AbilityContexts.Clear();
 	}
 
 	void BeginListeningToTurretBlocksEvents ()
@@ -130,6 +134,11 @@ public class CPUTurretInputCoordinator : InputCoordinator<TurretInputController>
 
 	void EndListeningToTurretBlocksEvents ()
 	{
+		foreach (Actor actor in subscribedActors) {
+			actor.AbilityCooldownExpired -= AbilityCooldownDidExpire;
+		}
+		subscribedActors.Clear();
+
 		Turret turret = null;
 
 		if (InputController == null || (turret = InputController.Turret) == null) {
@@ -153,11 +162,13 @@ public class CPUTurretInputCoordinator : InputCoordinator<TurretInputController>
 	void ActorWasAdded (ICombatZone zone, Actor actor)
 	{
 		actor.AbilityCooldownExpired += AbilityCooldownDidExpire;
+		subscribedActors.Add(actor);
 	}
 
 	void ActorWasRemoved (ICombatZone zone, Actor actor)
 	{
 		actor.AbilityCooldownExpired -= AbilityCooldownDidExpire;
+		subscribedActors.Remove(actor);
 	}
 
 	void AbilityCooldownDidExpire (Actor actor, AbilityCooldownContext context)
