@@ -12,9 +12,9 @@ public class CollectibleSceneComponent : ActorSceneComponent
 
 	public override Transform GetTargetTransform()
 	{
-		// The "??" test uses C# reference null, not Unity's overloaded null, so a destroyed but
-		// still assigned transform is returned as is.
-		return targetTransform ?? transform;
+		// The "!=" test uses Unity's overloaded null, so an unassigned or destroyed transform
+		// falls back to the component's own transform.
+		return targetTransform != null ? targetTransform : transform;
 	}
 
 	public Collectible Collectible {
