@@ -5,6 +5,10 @@ public class CombatStatsModifierContext : ModifierContext
 {
 	public CombatStatsModifier CombatStatsModifier { get { return Modifier as CombatStatsModifier; } }
 
+	// A stacking modifier's AttributeName is new on every read, so the name the offset was set
+	// under is kept for the reset.
+	string attributeName;
+
 	public override void BeginModification(Actor runner)
 	{
 		base.BeginModification(runner);
@@ -23,7 +27,7 @@ public class CombatStatsModifierContext : ModifierContext
 		float modAmount = CombatStatsModifier.Amount;
 		// The offset is keyed by AttributeName, so the same name must be used again when the
 		// offset is reset.
-		stat.Amount.SetOffset(CombatStatsModifier.AttributeName, modAmount);
+		stat.Amount.SetOffset(attributeName = CombatStatsModifier.AttributeName, modAmount);
 	}
 
 	public override void EndModification(Actor runner)
@@ -52,6 +56,6 @@ public class CombatStatsModifierContext : ModifierContext
 		}
 
 		// Resets by setting the offset to zero under the same name rather than removing it.
-		stat.Amount.SetOffset(CombatStatsModifier.AttributeName, 0f);
+		stat.Amount.SetOffset(attributeName, 0f);
 	}
 }

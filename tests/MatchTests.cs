@@ -115,6 +115,16 @@ public class MatchTests
 		Assert.Equal (1f, attack.Amount.CompositeValue);
 		EngineHost.RunFrames (10);
 		Assert.Equal (0f, attack.Amount.CompositeValue);
+
+		// A stacking stat modifier taken off the block gives its amount back too.
+		Block cannon = turret.GetBlock ("Cannon");
+		var rally = new GameObject ("Rally").AddComponent<CombatStatsModifier> ()
+			.Set ("config", new CombatStatModifierConfig ().Set ("statName", "Attack").Set ("amount", 2f).Set ("stackingEnabled", true));
+		var rallying = new CombatStatsModifierContext { Modifier = rally, Owner = cannon, Target = cannon };
+		cannon.AddModifierContext (rallying);
+		Assert.Equal (2f, attack.Amount.CompositeValue);
+		cannon.RemoveModifierContext (rallying);
+		Assert.Equal (0f, attack.Amount.CompositeValue);
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
