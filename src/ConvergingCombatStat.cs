@@ -35,7 +35,11 @@ public class ConvergingCombatStat : CombatStat
 		float statValue = stat.Amount.CompositeValue;
 		float total = statValue + Amount.CompositeValue;
 		// Ratio is Amount / (stat + Amount), e.g. Amount 30 against a stat of 70 gives 0.3; if
-		// both are 0 the division yields NaN.
+		// both are 0 no factor is applied.
+		if (total == 0)
+		{
+			return;
+		}
 		float ratio = 1 - statValue / total;
 		// Keyed by this stat's name, so re-applying replaces the previous factor instead of
 		// compounding it.
