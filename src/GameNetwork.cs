@@ -260,10 +260,13 @@ public class GameNetwork : MonoBehaviour
                 return match;
             }
         }
-        // The loaded match is added and announced even when LoadMatch returns null.
+        // The loaded match is added and announced only when LoadMatch returns one.
         GameNetworkMatch loadedMatch = LoadMatch(identifier);
-        AvailableMatches.Add(loadedMatch);
-        NotifyAvailableMatchAdded(loadedMatch);
+        if (loadedMatch != null)
+        {
+            AvailableMatches.Add(loadedMatch);
+            NotifyAvailableMatchAdded(loadedMatch);
+        }
         return loadedMatch;
     }
 
