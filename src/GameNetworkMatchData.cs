@@ -188,6 +188,10 @@ public class GameNetworkMatchData
 	{
 		foreach (GameNetworkMatchParticipantData participantData in ParticipantsData)
 		{
+			if (participantData == null || participantData.Participant == null)
+			{
+				continue;
+			}
 			CalculateOutcome(participantData.Participant);
 		}
 	}
