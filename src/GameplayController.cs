@@ -311,7 +311,7 @@ public class GameplayController : MonoBehaviour
       EventUtilities.Notify(MatchWillEnd, this, localPlayerTurret);
 
       // A turret reduced to only its base blocks counts as a loss.
-      bool playerWon = !localPlayerTurret.HasOnlyBaseBlocks;
+      bool playerWon = localPlayerTurret != null && !localPlayerTurret.HasOnlyBaseBlocks;
       HandleFinalMusic(playerWon);
 
       if (!RewardDisabled)
