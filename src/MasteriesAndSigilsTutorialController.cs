@@ -153,15 +153,18 @@ public class MasteriesAndSigilsTutorialController : TutorialController
 
     private void EndListeningToUIControllerEvents ()
     {
-        // Only the masteries controller is null-checked here, and the sigils controller is then
-        // used directly.
+        // The masteries controller is null-checked first, and the sigils controller is checked
+        // before it is used.
         if (ArchiveMasteriesController == null)
         {
             return;
         }
 
         ArchiveMasteriesController.MasteryActivated -= MasteryWasUnlocked;
-        ArchiveSigilsController.SigilBought -= SigilWasUnlocked;
+        if (ArchiveSigilsController != null)
+        {
+            ArchiveSigilsController.SigilBought -= SigilWasUnlocked;
+        }
     }
 
     private void MasteryWasUnlocked (ArchiveMasteriesUIPageController controller, MasteryArchiveItem item)
