@@ -270,13 +270,15 @@ public class MovementController : MonoBehaviour
 
     public void CancelMoving()
     {
+        // A start still waiting on MovementDelay is dropped as well.
+        this.CancelInvoke("CommitMovementBeginning");
+
         if (!this.movementStarted)
         {
             return;
         }
 
-        // The object stays where it is. A start still waiting on MovementDelay is not stopped
-        // here, because this returns early when no movement is running.
+        // The object stays where it is.
         this.movementStarted = false;
         EventUtilities.Notify(this.MovementCanceled, this);
     }
