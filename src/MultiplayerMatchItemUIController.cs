@@ -191,9 +191,8 @@ public class MultiplayerMatchItemUIController : MonoBehaviour
 	
 	private void MatchInfoWasRefreshed(GameNetwork gameNetwork, GameNetworkMatch match)
 	{	
-		// Compares by match identifier; if Item or its match is null when a refresh arrives, this
-		// throws.
-		if(gameNetwork == null || match == null || !match.MatchIdentifier.Equals(Item.GameNetworkMatch.MatchIdentifier))
+		// Compares by match identifier; a refresh that arrives while Item or its match is null is ignored.
+		if(gameNetwork == null || match == null || Item == null || Item.GameNetworkMatch == null || !match.MatchIdentifier.Equals(Item.GameNetworkMatch.MatchIdentifier))
 		{
 			return;
 		}
@@ -216,6 +215,7 @@ public class MultiplayerMatchItemUIController : MonoBehaviour
 			return;
 		}
 		
+		Item.Changed -= ItemChanged;
 		Item.Changed += ItemChanged;
 	}
 
