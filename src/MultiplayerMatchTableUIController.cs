@@ -96,8 +96,8 @@ public class MultiplayerMatchTableUIController : UITableController<MultiplayerMa
 
 	private void SetupCellData(MultiplayerMatchItemUIController cellController, int index)
 	{
-		// An index equal to Items.Count passes this check and then throws on Items[index].
-		if (cellController == null || index > Items.Count) {
+		// Cells without a matching entry in Items are left as they are.
+		if (cellController == null || index >= Items.Count) {
 			return;
 		}
 
