@@ -413,7 +413,7 @@ public class MultiplayerMatchUIController : MonoBehaviour
 			return;
 		}
 
-		root.CancelButtonPressed += DismissWaitingRoot;
+		root.CancelButtonPressed += WaitingRootCancelPressed;
 	}
 
 	private void DismissWaitingRoot(MultiplayerWaitingUIRoot root)
@@ -435,7 +435,17 @@ public class MultiplayerMatchUIController : MonoBehaviour
 			return;
 		}
 
-		root.CancelButtonPressed -= DismissWaitingRoot;
+		root.CancelButtonPressed -= WaitingRootCancelPressed;
+	}
+
+	private void WaitingRootCancelPressed(MultiplayerWaitingUIRoot root)
+	{
+		if (root == null || root != waitingRoot) {
+			return;
+		}
+
+		EndListeningToGameNetworkNewMatchEvents();
+		DismissWaitingRoot(root);
 	}
 
 	private void InstantiateAlertRoot(string title, string message, string buttonText, bool shouldShowCloseButton, Action<MultiplayerAlertUIRoot> buttonPressHandler = null)

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Prime31;
 using UnityEngine;
 using Xunit;
 using static HeadToHeadScene;
@@ -44,6 +45,23 @@ public class HeadToHeadTests
 		Assert.Same (GameNetwork.Instance.NewMatch, app.BuildConfig.GameNetworkMatch);
 		EngineHost.RunFrames (1);
 		Assert.Equal ("Play", Application.loadedLevelName);
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ACancelledSearchIsDroppedSoTheNextSearchOpensOneAlert ()
+	{
+		World.Reset ();
+		Waiting ();
+		HeadToHead app = Launch (Player2);
+		PlayGameServices.TestSetLocalPlayer (Player2, "Player 2");
+
+		app.View.OnNewMatchPressed ();
+		Object.FindObjectOfType<MultiplayerWaitingUIRoot> ().OnCancelButtonPressed ();
+		PlayGameServices.authenticate ();
+		app.View.OnNewMatchPressed ();
+		EngineHost.RunFrames (1);
+		Assert.Single (Object.FindObjectsOfType (typeof (MultiplayerAlertUIRoot)));
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
