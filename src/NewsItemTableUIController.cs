@@ -37,9 +37,8 @@ public class NewsItemTableUIController : UITableController<NewsItemCellUIControl
 
 	private void SetupCellData(NewsItemCellUIController cellController, int index)
 	{
-		// An index equal to the count passes and then fails on indexing; also throws if the
-		// container is missing.
-		if (cellController == null || index > NewsItems.Count) {
+		// Cells past the end of the list keep their old data.
+		if (cellController == null || index >= NewsItems.Count) {
 			return;
 		}
 
