@@ -31,7 +31,8 @@ public class SigilSessionJSONAdapter : HashedSerializationAdapter<SigilSession>
                 }
                 else
                 {
-                    var inscribedSigil = ArchiveController.SharedController.GetSigilItem(inscribedSigilIdentifier).Sigil;
+                    var inscribedSigilItem = ArchiveController.SharedController.GetSigilItem(inscribedSigilIdentifier);
+                    var inscribedSigil = inscribedSigilItem != null ? inscribedSigilItem.Sigil : null;
                     inscribedSigils.Add(inscribedSigil);
                 }
             }

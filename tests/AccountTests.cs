@@ -72,6 +72,25 @@ public class AccountTests
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void AnInscribedSigilTheCatalogNoLongerHoldsLeavesItsSlotEmpty ()
+	{
+		World.Reset ();
+		MenuScene.Launch ();
+		ArchiveController archive = ArchiveController.SharedController;
+		archive.ValorPoints = 40;
+		SigilArchiveItem sigil = archive.GetSigilItem ("sigil_1");
+		archive.Archive.SigilSession.GetSigilEntry (sigil).Count = 1;
+		archive.Archive.SigilSession.AddInscribedSigil (sigil.Sigil, 0);
+		EngineHost.RunFrames (2);
+
+		sigil.Set ("identifier", "sigil_retired");
+		PlayerAccount saved = MenuScene.SavedAccount ();
+		Assert.Equal (40, saved.Archive.ValorPoints);
+		Assert.All (saved.Archive.SigilSession.InscribedSigils, Assert.Null);
+		Assert.Empty (EngineHost.Exceptions);
+	}
+
 	/// <summary>Runs tests/AccountReader in a new Mono process on this test's saved files; its output lines.</summary>
 	private static string[] NewLaunch ()
 	{
