@@ -77,6 +77,7 @@ public class StepHandler : MonoBehaviour
 
 	public virtual void CompleteHandler()
 	{
+		CancelInvoke("CompleteHandler");
 		this.Notify(HandlerCompleted);
 	}
 	#endregion
