@@ -11,13 +11,13 @@ public static class StringExtensions
     public static string RemoveQuotes(this string alias)
     {
         if (string.IsNullOrEmpty(alias)) return null;
-        if (alias.IndexOf(LeftQuote) == 1)
+        if (alias.IndexOf(LeftQuote) == 0)
         {
-            alias = alias.Substring(3);
+            alias = alias.Substring(1);
         }
         if (alias.IndexOf(RightQuote) == alias.Length - 1 && alias.Length > 2)
         {
-            alias = alias.Substring(0, alias.Length - 2);
+            alias = alias.Substring(0, alias.Length - 1);
         }
 
         return alias;
