@@ -79,9 +79,11 @@ public class Team : MonoBehaviour
 		}
 		foreach (var turret in Turrets)
 		{
-			// Null turrets are added to the active list too, even though BeginTurretGameplay skips
-			// them.
-			ActiveTurrets.Add(turret);
+			// Null turrets are left out of the active list, as BeginTurretGameplay skips them.
+			if (turret != null)
+			{
+				ActiveTurrets.Add(turret);
+			}
 			BeginTurretGameplay(turret, GameplayController.AbilityActivationCoordinator);
 		}
 	}
