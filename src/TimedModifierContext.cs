@@ -50,7 +50,7 @@ public class TimedModifierContext: ModifierContext
 		elapsed += elapsedDeltaTime;
 		// Clamping keeps the reported step from passing the duration: a 5 s duration at 4.8 s with
 		// a 0.5 s step reports 0.2 s.
-		float elapsedForUpdate = Mathf.Clamp(Elapsed, 0.0f, Duration.CompositeValue) - oldElapsed;
+		float elapsedForUpdate = Duration.CompositeValue > 0.0f ? Mathf.Clamp(Elapsed, 0.0f, Duration.CompositeValue) - oldElapsed : elapsedDeltaTime;
 
 		Modifier.ContextUpdated (this, elapsedForUpdate);
 
