@@ -67,10 +67,10 @@ public class TransformHierarchyFacade : MonoBehaviour
         }
 
         relativePosition = ParentTransformFacade.InverseTransformPoint(transform.position);
-        // The stored rotation is right-multiplied by the parent's inverse, and
-        // UpdateRelativeTransform reapplies it as relativeRotation * parent.rotation, so both
+        // The stored rotation is left-multiplied by the parent's inverse, and
+        // UpdateRelativeTransform reapplies it as parent.rotation * relativeRotation, so both
         // places must keep this operand order.
-        relativeRotation = transform.rotation * Quaternion.Inverse(ParentTransformFacade.rotation);
+        relativeRotation = Quaternion.Inverse(ParentTransformFacade.rotation) * transform.rotation;
     }
 
     public void LateUpdate ()
@@ -108,7 +108,7 @@ public class TransformHierarchyFacade : MonoBehaviour
         if (!IgnoreParentRotation)
         {
             // calculate the absolute rotation from the parent's relative rotation
-            Quaternion newTransformRotation = relativeRotation * ParentTransformFacade.rotation;
+            Quaternion newTransformRotation = ParentTransformFacade.rotation * relativeRotation;
 
             // turn the actual transform to smoothly track the relative rotation
             transform.rotation = Quaternion.Slerp(newTransformRotation, transform.rotation, lerpFactor);
