@@ -405,12 +405,41 @@ public class TutorialStepController : MonoBehaviour
 	{
 		// Stops a pending begin from starting the step after the skip.
 		BeginHandler.HandlerCompleted -= BeginHandlerCompleted;
+		if (CompletionHandler != null)
+		{
+			CompletionHandler.HandlerCompleted -= CompletionHandlerCompleted;
+		}
+		if (PauseGameWhileStepIsActive)
+		{
+			Time.timeScale = 1;
+		}
+		RemoveTempModifierContexts(PlayerTurret);
+		RemoveTempModifierContexts(EnemyTurret);
 		if (ActivateBackgroundColliderWhileStepIsActive)
 		{
 			TutorialUIController.UIRoot.Background.gameObject.SetActive(false);
 		}
 		StepUIController.IsActive = false;
 		this.Notify(SkipSteps, stepNumber);
+	}
+
+	private void RemoveTempModifierContexts(Turret turret)
+	{
+		if (turret == null)
+		{
+			return;
+		}
+		foreach (CombatActor combatActor in turret.GetCombatActors())
+		{
+			foreach (ModifierContext context in new List<ModifierContext>(ModifiersContexts))
+			{
+				if (combatActor.ModifierContexts.Contains(context))
+				{
+					combatActor.RemoveModifierContext(context);
+					ModifiersContexts.Remove(context);
+				}
+			}
+		}
 	}
 	#endregion
 }
