@@ -127,8 +127,12 @@ public class UITableController<TableCellType> : MonoBehaviour where TableCellTyp
         foreach (var cell in Cells)
         {
             // With no container this parent is null, which detaches the old cells from the grid
-            // instead of pooling them.
+            // and destroys them instead of pooling them.
             cell.transform.parent = CellParentTransform;
+            if (CellParentTransform == null)
+            {
+                Destroy(cell.gameObject);
+            }
         }
 
         Cells.SetNeedsRefresh();
