@@ -768,6 +768,9 @@ public class UnitSceneComponent : ActorSceneComponent {
       // The indexer overwrites, so adding the same unit twice keeps a single entry.
       TransformsForActor[Unit] = transform;
     }
+    if(Unit == null) {
+      return;
+    }
     foreach(CharacterSceneComponent character in CharacterComponents) {
       character.AddAudioSourceToController();
     }
