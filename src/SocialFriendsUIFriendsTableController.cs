@@ -84,10 +84,8 @@ public class SocialFriendsUIFriendsTableController : UITableController<SocialUIU
 	{
 	    base.SetupCell(cellController, index);
 
-	    // A cell with index equal to Items.Count passes this check, and Items[index] would then
-	    // throw.
 	    if (cellController == null ||
-	        index > Items.Count)
+	        index >= Items.Count)
 	    {
 	        return;
 	    }

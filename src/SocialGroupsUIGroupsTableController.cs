@@ -86,9 +86,8 @@ public class SocialGroupsUIGroupsTableController : UITableController<SocialUIGro
     {
         base.SetupCell(cellController, index);
 
-        // An index equal to Items.Count still passes this check.
         if (cellController == null ||
-            index > Items.Count)
+            index >= Items.Count)
         {
             return;
         }

@@ -50,7 +50,7 @@ public class SocialGroupsUIMembersTableController : UITableController<SocialUIMe
 		base.SetupCell(cellController, index);
 		
 		if (cellController == null ||
-			index > Items.Count)
+			index >= Items.Count)
 		{
 			return;
 		}

@@ -46,7 +46,7 @@ public class SocialUIChatTableController : UITableController<SocialUIChatMessage
 		base.SetupCell(cellController, index);
 		
 		if (cellController == null ||
-			index > Items.Count)
+			index >= Items.Count)
 		{
 			return;
 		}

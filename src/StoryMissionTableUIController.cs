@@ -106,9 +106,7 @@ public class StoryMissionTableUIController : UITableController<StoryMissionItemU
 	
 	private void SetupCellData(StoryMissionItemUIController cellController, int index)
 	{
-		// The guard still lets index == Items.Count through, and that index throws on
-		// Items[index].
-		if (cellController == null || index > Items.Count)
+		if (cellController == null || index >= Items.Count)
 		{
 			return;
 		}

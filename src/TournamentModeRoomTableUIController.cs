@@ -90,7 +90,7 @@ public class TournamentModeRoomTableUIController : UITableController<TournamentM
     private void SetupCellData(TournamentModeRoomCellUIController cellController, int index)
     {
         // Items must not be null here, since it is read before any null check.
-        if(cellController == null || index > Items.Count)
+        if(cellController == null || index >= Items.Count)
         {
             return;
         }
