@@ -42,7 +42,7 @@ public class BlockSceneComponent : ActorSceneComponent {
   private Transform targetTransform;
 
   public override Transform GetTargetTransform() {
-    return targetTransform ?? this.transform;
+    return targetTransform != null ? targetTransform : this.transform;
   }
 
   private MovementController movementController;

@@ -45,7 +45,7 @@ public class CharacterSceneComponent : MonoBehaviour
 	/// Falls back to this object's own transform when none is assigned, and caches it in the
 	/// serialized field.
 	/// </summary>
-	public Transform TargetTransform { get { return targetTransform ?? (targetTransform = transform); } }
+	public Transform TargetTransform { get { return targetTransform != null ? targetTransform : (targetTransform = transform); } }
 	public MovementController MovementController { get { return movementController; } }
 	public AudioSource AudioSource { get { return audioSource; } }
 	public Animator Animator { get { return animator ?? (animator = GetComponent<Animator>()); } }
