@@ -204,15 +204,15 @@ public class TurretAbilityUIContainer : MonoBehaviour
 			return 0;
 		}
 
-		AbilityUIContainer transformAADW, transformBADW;
+		AbilityUIContainer containerA, containerB;
 
-		if (!transformA.TryGetComponent(out transformAADW) || !transformB.TryGetComponent(out transformBADW))
+		if (!transformA.TryGetComponent(out containerA) || !transformB.TryGetComponent(out containerB))
 		{
 			return 0;
 		}
 
-		var blockA = GetBlock(transformAADW);
-		var blockB = GetBlock(transformBADW);
+		var blockA = GetBlock(containerA);
+		var blockB = GetBlock(containerB);
 
 		if (blockA == null || blockB == null)
 		{

@@ -157,15 +157,15 @@ public class TurretLevelUpUIContainer : MonoBehaviour
 			return 0;
 		}
 
-		LevelUpUIButton transformAADW, transformBADW;
+		LevelUpUIButton buttonA, buttonB;
 
-		if (!transformA.TryGetComponent(out transformAADW) || !transformB.TryGetComponent(out transformBADW))
+		if (!transformA.TryGetComponent(out buttonA) || !transformB.TryGetComponent(out buttonB))
 		{
 			return 0;
 		}
 
-		var blockA = transformAADW.Block;
-		var blockB = transformBADW.Block;
+		var blockA = buttonA.Block;
+		var blockB = buttonB.Block;
 
 		if (blockA == null || blockB == null)
 		{
