@@ -105,10 +105,10 @@ public class AbilityEffect : MonoBehaviour
 
     public virtual void ContextUpdated(AbilityEffectContext context, AbilityActivationContext activationContext)
     {
-        object totalDelayValue;
-        if (context == null || !context.Data.TryGetValue(DelayElapsedContextDataKey, out totalDelayValue)) { return; }
+        object elapsedDelayValue;
+        if (context == null || !context.Data.TryGetValue(DelayElapsedContextDataKey, out elapsedDelayValue)) { return; }
             
-        float delayElapsed = (float) totalDelayValue + Time.deltaTime;
+        float delayElapsed = (float) elapsedDelayValue + Time.deltaTime;
         context.Data[DelayElapsedContextDataKey] =  delayElapsed;
 
         // Strictly greater, and checked on every update, so Perform repeats each frame until

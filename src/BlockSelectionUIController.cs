@@ -154,14 +154,13 @@ public class BlockSelectionUIController : MonoBehaviour
 	}
 	private bool DidDismissUI()
 	{
-		// Despite its name, this flag is true when building interaction is disabled, which is when
-		// the UI is dismissed.
-		bool isVisible = this.Gameplay.BuildingInteractionDisabled;
-		if (isVisible)
+		// The UI is dismissed when building interaction is disabled.
+		bool interactionDisabled = this.Gameplay.BuildingInteractionDisabled;
+		if (interactionDisabled)
 		{
 			this.DismissUIRoot();
 		}
-		return isVisible;
+		return interactionDisabled;
 	}
 	private void BeginListeningToRootEvents()
 	{

@@ -181,11 +181,10 @@ public class MultiplayerMatchUIController : MonoBehaviour
 			return;
 		}
 
-		// True when the table has no cells, despite the name; the first label then hides and the
-		// second shows.
-		var hasCells = ItemTable.Cells.Count == 0;
-		StartingLabel.gameObject.SetActive(!hasCells);
-		StartingLabel2.gameObject.SetActive(hasCells);
+		// With no cells the first label hides and the second shows.
+		var isEmpty = ItemTable.Cells.Count == 0;
+		StartingLabel.gameObject.SetActive(!isEmpty);
+		StartingLabel2.gameObject.SetActive(isEmpty);
 	}
 
 	public void OnDisable()

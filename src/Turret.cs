@@ -76,13 +76,11 @@ public class Turret : Actor, ICombatZone
 
 	bool IsBlockLevelable (Block block)
 	{
-		// True when a next-level config exists, so despite the name this means the block can still
-		// rise a level.
-		bool didReachMaxLevel = block != null && block.GetLevelConfig(block.Level + 1) != null;
+		bool hasNextLevel = block != null && block.GetLevelConfig(block.Level + 1) != null;
 		// Both checks must pass; a block with no next level or unaffordable cost is never reported
 		// as levelable.
 		bool hasLevelUpCost = BlockLevelUpCost != null && Gold >= BlockLevelUpCost.GetCost(block);
-		return didReachMaxLevel && hasLevelUpCost;
+		return hasNextLevel && hasLevelUpCost;
 	}
 
 	/// <summary>
