@@ -43,11 +43,11 @@ public class Archive {
 	public bool PayValor(int amount) {
 		// Nothing is deducted on failure. Example: 40 points and a cost of 50 leaves 40 and
 		// returns false.
-		bool value = ValorPoints >= amount;
-		if (value) {
+		bool canPay = ValorPoints >= amount;
+		if (canPay) {
 			ValorPoints -= amount;
 		}
-		return value;
+		return canPay;
 	}
 
 

@@ -43,14 +43,14 @@ public class ArchiveBlocksUIPageController : ArchiveBlocksListUIPageController
 	
 	public override void ReloadItems()
 	{
-		var enemyItems = new List<BlockArchiveItem>();
+		var items = new List<BlockArchiveItem>();
 		var archiveController = ArchiveController.SharedController;
-		var enemyArchiveItems = archiveController.BlockArchiveItems;
+		var blockArchiveItems = archiveController.BlockArchiveItems;
 		
-		foreach (var itemController in enemyArchiveItems)
-			enemyItems.Add(itemController);
+		foreach (var item in blockArchiveItems)
+			items.Add(item);
 		
-		ReloadData(enemyItems);
+		ReloadData(items);
 	}
 
 	public override void OnEnable()

@@ -40,10 +40,10 @@ public class ArchiveJSONAdapter : HashedSerializationAdapter<Archive>
         BlockArchiveEntryJSONAdapter blockEntryAdapter = new BlockArchiveEntryJSONAdapter();
         foreach (JSONObject blockEntryJson in blockEntriesJson.list)
         {
-            BlockArchiveEntry categoryEntry = blockEntryAdapter.GetModel(blockEntryJson);
-            if (categoryEntry == null)
+            BlockArchiveEntry blockEntry = blockEntryAdapter.GetModel(blockEntryJson);
+            if (blockEntry == null)
                 continue;
-            archive.AddBlockEntry(categoryEntry);
+            archive.AddBlockEntry(blockEntry);
         }
     }
 

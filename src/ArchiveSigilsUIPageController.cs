@@ -581,13 +581,13 @@ public class ArchiveSigilsUIPageController : UIArchivePageController
 			InscribedSigilUIComponent component = inscribedSigilController.Cloned.GetComponentInChildren<InscribedSigilUIComponent>();
 			if (component != null)
 			{
-				int firstBlockSlotIndex = inscribedSigilController.Items.IndexOf(inscribedSigilController.Cloned);
+				int firstSigilSlotIndex = inscribedSigilController.Items.IndexOf(inscribedSigilController.Cloned);
 
 				UISprite cloneSprite = component.transform.parent.GetComponent<UISprite>();
 				SetStandardColor(cloneSprite, UnityEngine.Color.white);
 
 				// Remove the sigil from the corresponding archive slot.
-				ArchiveController.SharedController.Archive.SigilSession.AddInscribedSigil(null, firstBlockSlotIndex);
+				ArchiveController.SharedController.Archive.SigilSession.AddInscribedSigil(null, firstSigilSlotIndex);
 			}
 
 			return;

@@ -193,14 +193,14 @@ public class Block : CombatActor, ICombatZone
 	
 	public List<CombatActor> GetCombatActors()
 	{
-		List<CombatActor> block = new List<CombatActor>();
+		List<CombatActor> combatActors = new List<CombatActor>();
 		foreach (Actor actor in Actors)
 		{
 			CombatActor combatActor = actor as CombatActor;
 			if (combatActor != null)
-				block.Add(combatActor);
+				combatActors.Add(combatActor);
 		}
-		return block;
+		return combatActors;
 	}
 	
 	public override ICombatZone UnitZone
@@ -221,8 +221,8 @@ public class Block : CombatActor, ICombatZone
 		EventUtilities.Notify(BlockLevelWasUpdated, this);
 		
 		// Keeps the children at the block's level, so they receive every new level config.
-		foreach (Actor stack in Actors)
-			stack.Level = Level;
+		foreach (Actor actor in Actors)
+			actor.Level = Level;
 	}
 	
 	public void SendAddedEvent()

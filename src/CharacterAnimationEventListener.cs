@@ -51,10 +51,10 @@ public class CharacterAnimationEventListener : MonoBehaviour {
       return;
     }
 
-    GameObject gameObject =
+    GameObject spawnedObject =
       Instantiate(config.Prefab, config.AttachmentTransform.position, config.AttachmentTransform.rotation) as GameObject;
 
-    SetupGameObject(config.Prefab, gameObject);
+    SetupGameObject(config.Prefab, spawnedObject);
   }
 
   private void SetupGameObject(GameObject prefab, GameObject obj) {

@@ -153,19 +153,19 @@ public class MatchConfig : MonoBehaviour {
 	}
         
     public virtual List<PlayerController> LoadPlayers() {
-        List<PlayerController> player = new List<PlayerController>();
+        List<PlayerController> playerControllers = new List<PlayerController>();
 
         // The local player always comes first; the opponent is added only when hidden block ids
         // are set up.
-        player.Add(new PlayerController(PlayerAccountController.SharedController.Account, GetLocalPlayerTurret()));
+        playerControllers.Add(new PlayerController(PlayerAccountController.SharedController.Account, GetLocalPlayerTurret()));
 
         PlayerAccount opponentAccount = CreateOpponentAccount();
 
         if (opponentAccount != null) {
-            player.Add(new PlayerController(opponentAccount, GetOpponentPlayerTurret()));
+            playerControllers.Add(new PlayerController(opponentAccount, GetOpponentPlayerTurret()));
         }
 
-        return player;
+        return playerControllers;
     }
 
     /// <summary>

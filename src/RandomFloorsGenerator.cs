@@ -18,8 +18,8 @@ public class RandomFloorsGenerator : MatchConfigComponent
         for (int index = 0; index < opponentBuilder.MaxNumberOfBlocks - 1; index++)
         {
             int randomBlockIndex = Random.Range(0, blockEntries.Count);
-            BlockArchiveEntry blockInstance = blockEntries[randomBlockIndex];
-            Block blockPrefab = blockInstance.BlockItem.Block;
+            BlockArchiveEntry blockEntry = blockEntries[randomBlockIndex];
+            Block blockPrefab = blockEntry.BlockItem.Block;
             opponentBuilder.InteractiveBlockPrefabs.Add(blockPrefab);
             blockEntries.RemoveAt(randomBlockIndex);
         }        

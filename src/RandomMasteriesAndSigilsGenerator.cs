@@ -77,8 +77,8 @@ public class RandomMasteriesAndSigilsGenerator : MatchConfigComponent
             if (availableLevels >= level * 4)
             {
                 // The sigil filter expects a zero-based level.
-                int level1base = level - 1;
-                List<Sigil> levelSigils = ArchiveController.SharedController.SigilCollectionFilteredByLevel(level1base);
+                int zeroBasedLevel = level - 1;
+                List<Sigil> levelSigils = ArchiveController.SharedController.SigilCollectionFilteredByLevel(zeroBasedLevel);
                 int chosenSigilIndex = Random.Range(0, levelSigils.Count);
                 Sigil chosenSigil = levelSigils[chosenSigilIndex];
                 Archive opponentArchive = opponentController.PlayerAccount.Archive;

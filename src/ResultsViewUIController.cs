@@ -230,9 +230,9 @@ public class ResultsViewUIController : MonoBehaviour
 			return;
 		}
 
-		var param1 = new List<string>();
-		param1.Add(param.ToString());
-		localize.Parameters = param1;
+		var parameters = new List<string>();
+		parameters.Add(param.ToString());
+		localize.Parameters = parameters;
 	}
 
 	private void RefreshLabelText (UILabel label, string param, string localizationKey)
@@ -245,9 +245,9 @@ public class ResultsViewUIController : MonoBehaviour
 
 		localize.Key = localizationKey;
 
-		var param1 = new List<string>();
-		param1.Add(param);
-		localize.Parameters = param1;
+		var parameters = new List<string>();
+		parameters.Add(param);
+		localize.Parameters = parameters;
 	}
 
 	#endregion

@@ -304,17 +304,17 @@ public class TurretAbilityUIContainer : MonoBehaviour
 	{
 		// Unknown blocks and blocks already removed are ignored, so a repeated out-of-combat event
 		// does no harm.
-		if (block == null || !AbilityContainers.TryGetValue(block, out var levelUpButton))
+		if (block == null || !AbilityContainers.TryGetValue(block, out var abilityContainer))
 		{
 			return;
 		}
 
 		// Detached and unmapped before Reposition, so the grid closes the gap in the same frame.
-		levelUpButton.transform.parent = null;
+		abilityContainer.transform.parent = null;
 		AbilityContainers.Remove(block);
 
 		Grid.Reposition();
-		Destroy(levelUpButton.gameObject);
+		Destroy(abilityContainer.gameObject);
 	}
 
 	private void BeginListeningToBlockEvents(Block block)
