@@ -400,17 +400,17 @@ public class JSONObject
     private string PrintList()
     {
         StringBuilder strBuilder = new StringBuilder("[");
-        bool flag = true;
+        bool isFirst = true;
         foreach (JSONObject js in list)
         {
 
             // Writes a comma before every element except the first.
-            if (!flag)
+            if (!isFirst)
             {
                 strBuilder.Append(",");
             }
             strBuilder.Append(js.Print());
-            flag = false;
+            isFirst = false;
         }
         strBuilder.Append("]");
         return strBuilder.ToString();
@@ -419,17 +419,17 @@ public class JSONObject
     private string PrintDict()
     {
         StringBuilder strBuilder = new StringBuilder("{");
-        bool flag = true;
+        bool isFirst = true;
         // Fields print in the dictionary's enumeration order.
         foreach (KeyValuePair<string, JSONObject> field in dict)
         {
-            if (!flag)
+            if (!isFirst)
             {
                 strBuilder.Append(",");
             }
             strBuilder.Append("\"").Append(field.Key).Append("\":").Append(field.Value.Print
                 ());
-            flag = false;
+            isFirst = false;
         }
         strBuilder.Append("}");
         return strBuilder.ToString();
