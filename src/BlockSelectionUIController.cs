@@ -499,14 +499,11 @@ public class BlockSelectionUIController : MonoBehaviour
 	}
 	private List<BlockArchiveItem> GetBlocks(bool getOnlyUnlockedBlocks)
 	{
-		List<BlockArchiveItem> items = new List<BlockArchiveItem>();
 		if (getOnlyUnlockedBlocks)
 		{
-			items = this.GetUnlockedBlocks();
-			return items;
+			return this.GetUnlockedBlocks();
 		}
-		items = this.GetAllBlocks();
-		return items;
+		return this.GetAllBlocks();
 	}
 	private List<BlockArchiveItem> GetUnlockedBlocks()
 	{

@@ -105,7 +105,7 @@ public abstract class GameNetworkMatch
 		get
 		{
 			// With no parsed data yet, the phase reads as None, which has no turn handler.
-			return (MatchPhase)(MatchData == null ? (int)MatchPhase.None : (int)MatchData.CurrentPhase);
+			return MatchData == null ? MatchPhase.None : MatchData.CurrentPhase;
 		}
 	}
 

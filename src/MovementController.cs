@@ -210,9 +210,7 @@ public class MovementController : MonoBehaviour
 
     private void UpdateMovementOffset()
     {
-        Vector3 desiredOffset = this.GetDesiredPosition();
-
-        this.ControlledTransform.position = desiredOffset;
+        this.ControlledTransform.position = this.GetDesiredPosition();
     }
 
     private Vector3 GetDesiredPosition()

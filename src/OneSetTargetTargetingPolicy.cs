@@ -26,8 +26,7 @@ public class OneSetTargetTargetingPolicy : TargetingPolicy
 		}
 		// Copies the list so callers can change the result without touching the configured
 		// targets.
-		List<CombatActor> targets = new List<CombatActor>(Targets);
-		return targets;
+		return new List<CombatActor>(Targets);
 	}
 	#endregion
 }

@@ -193,8 +193,7 @@ public class ProjectileSceneComponent : MonoBehaviour, IFoundationVisitor {
 		if (effect == null || MainRenderer == null || TrajectoryController == null) {
 			return;
 		}
-		var resultDamage = effect.BaseDamage.Amount;
-		ResizeProjectile(resultDamage);
+		ResizeProjectile(effect.BaseDamage.Amount);
 		// Applies the tint held before this visit; the caller sets EffectColor again after Accept.
 		MainRenderer.material.color = EffectColor;
 		// The effect delay becomes the base flight time; offsets set later adjust it.

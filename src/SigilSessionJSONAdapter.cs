@@ -27,7 +27,7 @@ public class SigilSessionJSONAdapter : HashedSerializationAdapter<SigilSession>
                 var inscribedSigilIdentifier = inscribedSigilIdentifierJson.str;
                 if (string.IsNullOrEmpty(inscribedSigilIdentifier))
                 {
-                    inscribedSigils.Add((Sigil)null);
+                    inscribedSigils.Add(null);
                 }
                 else
                 {

@@ -78,10 +78,7 @@ public class StoreFeaturedUIPageController : UIStorePageController
 		{					
 			int quarterItemsNumber = GetQuarterItemsNumber(i);
 			
-			List<StoreItemConfig> temp = new List<StoreItemConfig>();
-			temp = GetQuarterItems(items, quarterItemsNumber);
-			
-			Quarters[i].Items = temp;
+			Quarters[i].Items = GetQuarterItems(items, quarterItemsNumber);
 			// GetQuarterConfig returns null when no possible config matches this quarter's layout.
 			Quarters[i].Config = GetQuarterConfig(i);
 			Quarters[i].SetupQuarter();

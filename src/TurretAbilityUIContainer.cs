@@ -224,9 +224,7 @@ public class TurretAbilityUIContainer : MonoBehaviour
 
 		// Blocks earlier in SortedBlocks are placed later. Equal indexes never give 0, so the
 		// result depends on argument order.
-		int foundIndex = indexA < indexB ? 1 : -1;
-
-		return foundIndex;
+		return indexA < indexB ? 1 : -1;
 	}
 
 	Block GetBlock(AbilityUIContainer abilityContainer)

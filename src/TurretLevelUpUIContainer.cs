@@ -175,9 +175,7 @@ public class TurretLevelUpUIContainer : MonoBehaviour
 		int indexA = Turret.SortedBlocks.IndexOf(blockA);
 		int indexB = Turret.SortedBlocks.IndexOf(blockB);
 
-		int foundIndex = indexA < indexB ? 1 : -1;
-
-		return foundIndex;
+		return indexA < indexB ? 1 : -1;
 	}
 
 
