@@ -74,7 +74,7 @@ public class RandomMasteriesAndSigilsGenerator : MatchConfigComponent
         // nothing.
         for (int level = 3; level > 0; level--)
         {
-            if (availableLevels >= level * 4)
+            if (availableLevels >= level * PlayerAccount.SigilLevelMultiplier)
             {
                 // The sigil filter expects a zero-based level.
                 int zeroBasedLevel = level - 1;
@@ -83,7 +83,7 @@ public class RandomMasteriesAndSigilsGenerator : MatchConfigComponent
                 Sigil chosenSigil = levelSigils[chosenSigilIndex];
                 Archive opponentArchive = opponentController.PlayerAccount.Archive;
                 opponentArchive.SigilSession.AddInscribedSigil(chosenSigil, inscribedSigilIndex);
-                availableLevels = availableLevels - (level * 4);
+                availableLevels = availableLevels - (level * PlayerAccount.SigilLevelMultiplier);
                 return;
             }
         }
