@@ -412,17 +412,18 @@ public class MultiplayerMatchUIController : MonoBehaviour
 			return;
 		}
 
-		root.CancelButtonPressed += WaitingRootCancelPressed;
+		root.CancelButtonPressed += DismissWaitingRoot;
 	}
 
 	private void DismissWaitingRoot(MultiplayerWaitingUIRoot root)
 	{
 		// Ignores stale roots so a late cancel can't destroy a newer popup; clearing the field
-		// makes repeat calls do nothing.
+		// makes repeat calls do nothing. A popup gone, its search is no longer listened to.
 		if (root == null || root != waitingRoot) {
 			return;
 		}
 
+		EndListeningToGameNetworkNewMatchEvents();
 		EndListeningToWaitingRootUIEvents(root);
 		Destroy(root.gameObject);
 		waitingRoot = null;
@@ -434,17 +435,7 @@ public class MultiplayerMatchUIController : MonoBehaviour
 			return;
 		}
 
-		root.CancelButtonPressed -= WaitingRootCancelPressed;
-	}
-
-	private void WaitingRootCancelPressed(MultiplayerWaitingUIRoot root)
-	{
-		if (root == null || root != waitingRoot) {
-			return;
-		}
-
-		EndListeningToGameNetworkNewMatchEvents();
-		DismissWaitingRoot(root);
+		root.CancelButtonPressed -= DismissWaitingRoot;
 	}
 
 	private void InstantiateAlertRoot(string title, string message, string buttonText, bool shouldShowCloseButton, Action<MultiplayerAlertUIRoot> buttonPressHandler = null)
