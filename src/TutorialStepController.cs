@@ -341,39 +341,8 @@ public class TutorialStepController : MonoBehaviour
 		{
 			TutorialUIController.UIRoot.Background.gameObject.SetActive(false);
 		}
-		if (PlayerTurret != null)
-		{
-			foreach (CombatActor combatActor in PlayerTurret.GetCombatActors())
-			{
-				// A copy is iterated because ModifiersContexts is modified in the loop.
-				var      modifierContextsCopy = new List<ModifierContext>(ModifiersContexts);
-				foreach (ModifierContext context in modifierContextsCopy)
-				{
-					// Only contexts still held by this actor are removed; those on actors that
-					// left the turret stay in ModifiersContexts.
-					if (combatActor.ModifierContexts.Contains(context))
-					{
-						combatActor.RemoveModifierContext(context);
-						ModifiersContexts.Remove(context);
-					}
-				}
-			}
-		}
-		if (EnemyTurret != null)
-		{
-			foreach (CombatActor combatActor in EnemyTurret.GetCombatActors())
-			{
-				var      modifierContextsCopy = new List<ModifierContext>(ModifiersContexts);
-				foreach (ModifierContext context in modifierContextsCopy)
-				{
-					if (combatActor.ModifierContexts.Contains(context))
-					{
-						combatActor.RemoveModifierContext(context);
-						ModifiersContexts.Remove(context);
-					}
-				}
-			}
-		}
+		RemoveTempModifierContexts(PlayerTurret);
+		RemoveTempModifierContexts(EnemyTurret);
 		// These zone modifiers are added permanently when the step ends, not removed later.
 		foreach (TurretBaseModifier turretBaseModifier in TurretBaseModifiers)
 		{
@@ -431,8 +400,11 @@ public class TutorialStepController : MonoBehaviour
 		}
 		foreach (CombatActor combatActor in turret.GetCombatActors())
 		{
+			// A copy is iterated because ModifiersContexts is modified in the loop.
 			foreach (ModifierContext context in new List<ModifierContext>(ModifiersContexts))
 			{
+				// Only contexts still held by this actor are removed; those on actors that left
+				// the turret stay in ModifiersContexts.
 				if (combatActor.ModifierContexts.Contains(context))
 				{
 					combatActor.RemoveModifierContext(context);
