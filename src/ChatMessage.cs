@@ -11,7 +11,7 @@ public class ChatMessage {
 	/// <summary>
 	/// Only used as a sort key; larger values sort first when listing a chat.
 	/// </summary>
-	[SerializeField] private float dateTicks;
+	[SerializeField] private double dateTicks;
 	[SerializeField] private string chatId;
 
 	public string Message {
@@ -32,7 +32,7 @@ public class ChatMessage {
 		}
 	}
 
-	public float DateTicks {
+	public double DateTicks {
 		get {
 			return dateTicks;
 		}

@@ -163,10 +163,9 @@ public class SocialFriendsUIPageController : UISocialPageController
 		message.Userid = Controller.CurrentUser.Username;
 		message.Message = ChatTextInput.value;
 		
-        // Uses local time while the chat cell reads ticks as UTC. Mathf.Floor turns the ticks into
-        // a float, which loses precision at tick size.
+        // Uses local time while the chat cell reads ticks as UTC.
         var dateTime = DateTime.Now;
-        var normalizedDateTime = Mathf.Floor(dateTime.Ticks);
+        var normalizedDateTime = dateTime.Ticks;
         message.DateTicks = normalizedDateTime;
 		
 		SendButtonPressed.Notify(this, FriendSelected, message);

@@ -150,9 +150,9 @@ public class SocialGroupsUIPageController : UISocialPageController
 		message.Userid = Controller.CurrentUser.Username;
 		message.Message = ChatTextInput.value;
 		
-        // Ticks come from local time and are stored as a float.
+        // Ticks come from local time.
         var dateTime = DateTime.Now;
-        var normalizedDateTime = Mathf.Floor(dateTime.Ticks);
+        var normalizedDateTime = dateTime.Ticks;
         message.DateTicks = normalizedDateTime;
 		
 		SendButtonPressed.Notify(this, GroupSelected, message);

@@ -109,7 +109,7 @@ public class SocialUIChatMessageController : MonoBehaviour
     {
         AuthorLabel.text = Message.Userid;
 		SetBackgroundColor();
-        // Stored ticks are read as UTC, and the float-to-long cast can differ slightly from the
+        // Stored ticks are read as UTC, and the double-to-long cast can differ slightly from the
         // ticks that were saved.
         var dateTime = new DateTime((long) Message.DateTicks, DateTimeKind.Utc);
 		DateLabel.text = dateTime.ToString();

@@ -131,6 +131,8 @@ public class MenuTests
 		menu.Friends.SendButtonWasPressed ();
 		Assert.Equal (new[] { "Hello", "Hi" }, Messages (menu.Friends.ChatTable));
 		Assert.Equal ("me", menu.Friends.ChatTable.Cells[0].AuthorLabel.text);
+		// The message shows the time it was sent.
+		Assert.InRange (DateTime.Parse (menu.Friends.ChatTable.Cells[0].DateLabel.text), DateTime.Now.AddSeconds (-5), DateTime.Now);
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
@@ -149,6 +151,7 @@ public class MenuTests
 		menu.Groups.ChatTextInput.value = "Go";
 		menu.Groups.SendButtonWasPressed ();
 		Assert.Equal (new[] { "Go", "Ready?" }, Messages (menu.Groups.ChatTable));
+		Assert.InRange (DateTime.Parse (menu.Groups.ChatTable.Cells[0].DateLabel.text), DateTime.Now.AddSeconds (-5), DateTime.Now);
 		Assert.Empty (EngineHost.Exceptions);
 	}
 
