@@ -2,8 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Lazily simulated values of one stat for one actor, one entry per level config that carries a
-/// bonus for it.
+/// Lazily simulated values of one stat for one actor, one entry per level config.
 /// </summary>
 public class ActorStatProgression
 {
@@ -50,15 +49,13 @@ public class ActorStatProgression
         foreach (ActorLevelConfig levelConfig in Actor.LevelConfigs)
         {
             ActorLevelBonus bonus;
-            // Levels without a bonus for this stat are skipped, so list indices can fall behind
-            // level numbers.
-            if ((bonus = levelConfig.Bonuses[StatName]) == null)
+            // A level without a bonus for this stat keeps the previous level's value.
+            if ((bonus = levelConfig.Bonuses[StatName]) != null)
             {
-                continue;
+                // Each bonus is applied to the previous level's result, so the values accumulate
+                // from the base amount.
+                value = bonus.Simulate(value);
             }
-            // Each bonus is applied to the previous level's result, so the values accumulate from
-            // the base amount.
-            value = bonus.Simulate(value);
             values.Add(value);
         }
         return values;
