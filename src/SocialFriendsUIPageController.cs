@@ -165,8 +165,7 @@ public class SocialFriendsUIPageController : UISocialPageController
 		
         // Uses local time while the chat cell reads ticks as UTC.
         var dateTime = DateTime.Now;
-        var normalizedDateTime = dateTime.Ticks;
-        message.DateTicks = normalizedDateTime;
+        message.DateTicks = dateTime.Ticks;
 		
 		SendButtonPressed.Notify(this, FriendSelected, message);
 

@@ -152,8 +152,7 @@ public class SocialGroupsUIPageController : UISocialPageController
 		
         // Ticks come from local time.
         var dateTime = DateTime.Now;
-        var normalizedDateTime = dateTime.Ticks;
-        message.DateTicks = normalizedDateTime;
+        message.DateTicks = dateTime.Ticks;
 		
 		SendButtonPressed.Notify(this, GroupSelected, message);
 	}
